@@ -12,7 +12,7 @@ public static class Screen
         var names = Named(page);
         output.WriteLine($"page {page.GetType().Name} \"{page.Title}\"");
         foreach (var item in page.ToolbarItems)
-            output.WriteLine($"  toolbar {NameOf(item, names)}: {item.Text}");
+            output.WriteLine($"  toolbar {NameOf(item, names)}: {item.Text?.Replace("\n", "\\n")}");
         Print(page, names, output, "  ");
     }
 
@@ -24,7 +24,7 @@ public static class Screen
                 continue;
             var line = Describe(child, names);
             if (line != null)
-                output.WriteLine(indent + line);
+                output.WriteLine(indent + line.Replace("\n", "\\n"));
             if (child is ItemsView items)
             {
                 var i = 0;
