@@ -15,7 +15,7 @@ public sealed class BackOffice : IDisposable
     readonly Process process;
     readonly List<string> lines = new();
 
-    public BackOffice()
+    public BackOffice(string data = null)
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -23,7 +23,7 @@ public sealed class BackOffice : IDisposable
         listener.Stop();
         var configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
         var dll = Path.Combine(Root, "stubs", "BackOffice", "bin", configuration, "net10.0", "BackOffice.dll");
-        process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://{Address}") { RedirectStandardOutput = true, RedirectStandardError = true });
+        process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://{Address}" + (data == null ? "" : $" --data \"{data}\"")) { RedirectStandardOutput = true, RedirectStandardError = true });
         process.ErrorDataReceived += (_, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
         process.OutputDataReceived += (_, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
         process.BeginOutputReadLine();
@@ -69,8 +69,9 @@ public sealed class Device
     public Device(string data = null)
     {
         Data = data ?? Directory.CreateTempSubdirectory("allanix-phone").FullName;
-        // A new process on a phone: nobody is signed in yet.
+        // A new process on a phone: nobody is signed in and no venue is chosen yet.
         Settings.CurrentUser = new();
+        Settings.CurrentObject = new();
         Phone = new Phone(Data, output);
         Phone.Start();
     }

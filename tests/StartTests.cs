@@ -21,4 +21,13 @@ public class StartTests
         Assert.Contains("popup PopupPassword (open)", screen);
         Assert.DoesNotContain("popup PopupSettings", screen);
     }
+
+    [Fact]
+    public void SavedThemeIsAppliedAtStart()
+    {
+        Assert.Equal(AppTheme.Dark, ((Application)new Device().Phone.Window.Parent).UserAppTheme);
+        var data = Directory.CreateTempSubdirectory("allanix-phone").FullName;
+        File.WriteAllText(Path.Combine(data, "preferences.json"), """{ "Theme": "1" }""");
+        Assert.Equal(AppTheme.Light, ((Application)new Device(data).Phone.Window.Parent).UserAppTheme);
+    }
 }

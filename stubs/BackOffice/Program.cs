@@ -2,7 +2,7 @@
 // venues, users, tables, goods barcodes and guests' card accounts of backoffice.json (read once at
 // start, then kept in memory), signs users in by password, applies charges to the card balances
 // and keeps the documents it is sent, printing a line for each change it makes.
-// Start: dotnet run --project stubs/BackOffice -- --urls http://127.0.0.1:5002
+// Start: dotnet run --project stubs/BackOffice -- --urls http://127.0.0.1:5002 [--data other.json]
 using System.Text.Json;
 
 var builder = WebApplication.CreateBuilder(args);
@@ -10,7 +10,8 @@ builder.Logging.ClearProviders();
 var app = builder.Build();
 
 var options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
-var data = JsonSerializer.Deserialize<Data>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "backoffice.json")), options);
+var file = builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "backoffice.json");
+var data = JsonSerializer.Deserialize<Data>(File.ReadAllText(file), options);
 var gate = new object();
 
 app.MapGet("/api/checksettings", () => Results.Ok());

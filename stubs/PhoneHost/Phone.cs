@@ -105,7 +105,7 @@ public sealed class Phone
 
     T Find<T>(string name) where T : class
     {
-        var found = Top.FindByName(name) ?? Screen.Named(Top).FirstOrDefault(e => Screen.TextOf(e.Key) == name).Key
+        var found = Top.FindByName(name) ?? (object)Screen.Views(Top).FirstOrDefault(v => Screen.TextOf(v) == name)
             ?? Top.ToolbarItems.FirstOrDefault(t => t.Text == name);
         return found as T ?? throw new ArgumentException($"nothing named {name} on the screen");
     }
@@ -138,10 +138,13 @@ public sealed class Phone
         else if (Window.Page is NavigationPage n && n.Navigation.NavigationStack.Count > 1) n.PopAsync();
     }
 
+    /// <summary>The queued answer when it names one of the buttons, else the fallback.</summary>
+    string Answer(string fallback, params string[] buttons) =>
+        answers.Count > 0 && buttons.Contains(answers.Peek()) ? answers.Dequeue() : fallback;
+
     Task<bool> Alert(Page page, AlertArguments args)
     {
-        var answer = answers.Count > 0 ? answers.Dequeue() : args.Accept;
-        var result = args.Cancel == null || answer != args.Cancel;
+        var result = Answer(args.Accept, args.Accept, args.Cancel) != args.Cancel || args.Cancel == null;
         Print($"alert \"{args.Title}\": {args.Message} [{string.Join(" | ", new[] { args.Accept, args.Cancel }.Where(b => b != null))}] -> {(result ? args.Accept ?? args.Cancel : args.Cancel)}");
         args.SetResult(result);
         return Task.FromResult(result);
@@ -149,7 +152,7 @@ public sealed class Phone
 
     Task<string> ActionSheet(Page page, ActionSheetArguments args)
     {
-        var answer = answers.Count > 0 ? answers.Dequeue() : args.Cancel;
+        var answer = Answer(args.Cancel, args.Buttons.Append(args.Cancel).Append(args.Destruction).ToArray());
         Print($"sheet \"{args.Title}\": [{string.Join(" | ", args.Buttons.Append(args.Cancel).Where(b => b != null))}] -> {answer}");
         args.SetResult(answer);
         return Task.FromResult(answer);

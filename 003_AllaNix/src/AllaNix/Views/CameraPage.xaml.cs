@@ -111,6 +111,12 @@ public partial class CameraPage : ContentPage
 					// The button order is flipped by FlowDirection.RightToLeft, so true still
 					// means the "continue" button.
 					isDoubleClient = !result;
+					if (isDoubleClient)
+					{
+						// Nothing is charged, so scanning resumes as after every other outcome.
+						frmFocus.BackgroundColor = Color.FromArgb("#000000");
+						barcodeView.IsDetecting = true;
+					}
 				}
 				else
 				{
