@@ -5,6 +5,7 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Converters;
+using GridLengthTypeConverter = Microsoft.Maui.Converters.GridLengthTypeConverter;
 using Microsoft.Maui.Graphics.Converters;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;

@@ -1,13 +1,17 @@
 using System.Collections.Generic;
 using System.Linq;
+#if ANDROID
 using Android.Content;
 using Android.Widget;
 using Android.Views;
+#endif
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Platform;
+#if ANDROID
 using View = Android.Views.View;
+#endif
 
 namespace DevExpress.Maui.Core.Internal {
     public static class LayoutHelper {
@@ -24,6 +28,7 @@ namespace DevExpress.Maui.Core.Internal {
             // yielded first.
             return includeThis ? x.Yield().Flatten(a => a.GetVisualChildren()) : ((IEnumerable<IVisualTreeElement>)x.GetVisualChildren()).Flatten(b => b.GetVisualChildren());
         }
+#if ANDROID
         public static View GetPlatformView(this VisualElement x) {
             // Only valid when the element has a handler whose platform view is an Android view.
             return (View)x.Handler.PlatformView;
@@ -43,5 +48,6 @@ namespace DevExpress.Maui.Core.Internal {
                 }
             }
         }
+#endif
     }
 }

@@ -1,0 +1,120 @@
+// Stand-in for the data controller's column, sort and summary descriptions.
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using DevExpress.XtraGrid;
+
+namespace DevExpress.Data
+{
+    /// <summary>A field of the rows: a property (or nested property path) of the items, or an unbound column.</summary>
+    public class DataColumnInfo
+    {
+        public DataColumnInfo(string name, Type type, Func<object, object> getter, Action<object, object> setter)
+        {
+            Name = name;
+            Type = type;
+            Getter = getter;
+            Setter = setter;
+        }
+        public string Name { get; }
+        public Type Type { get; }
+        public bool ReadOnly => Setter == null && Unbound == null;
+        public UnboundColumnInfo Unbound { get; init; }
+        internal Func<object, object> Getter { get; }
+        internal Action<object, object> Setter { get; }
+        public override string ToString() => Name;
+    }
+
+    public class DataColumnInfoCollection : ReadOnlyCollection<DataColumnInfo>
+    {
+        public DataColumnInfoCollection(IList<DataColumnInfo> list) : base(list) { }
+        public DataColumnInfo this[string name] => name == null ? null : this.FirstOrDefault(c => c.Name == name);
+    }
+
+    public class UnboundColumnInfo
+    {
+        public UnboundColumnInfo(string name, UnboundColumnType unboundType, bool readOnly, string expression)
+        {
+            Name = name;
+            UnboundType = unboundType;
+            ReadOnly = readOnly;
+            Expression = expression;
+        }
+        public string Name { get; }
+        public UnboundColumnType UnboundType { get; }
+        public bool ReadOnly { get; }
+        public string Expression { get; }
+        public Type DataType => UnboundType switch
+        {
+            UnboundColumnType.Integer => typeof(int),
+            UnboundColumnType.Decimal => typeof(decimal),
+            UnboundColumnType.DateTime => typeof(DateTime),
+            UnboundColumnType.String => typeof(string),
+            UnboundColumnType.Boolean => typeof(bool),
+            _ => typeof(object),
+        };
+    }
+
+    public class UnboundColumnInfoCollection : Collection<UnboundColumnInfo> { }
+
+    /// <summary>Nested property paths ("Address.City") to expose as columns.</summary>
+    public class ComplexColumnInfoCollection : Collection<string> { }
+
+    public class DataColumnSortInfo
+    {
+        public DataColumnSortInfo(DataColumnInfo columnInfo, ColumnSortOrder sortOrder, ColumnGroupInterval groupInterval = ColumnGroupInterval.Default)
+        {
+            ColumnInfo = columnInfo;
+            SortOrder = sortOrder;
+            GroupInterval = groupInterval;
+        }
+        public DataColumnInfo ColumnInfo { get; }
+        public ColumnSortOrder SortOrder { get; }
+        public ColumnGroupInterval GroupInterval { get; }
+    }
+
+    /// <summary>Sort columns; the first GroupCount of them also group the rows.</summary>
+    public class DataColumnSortInfoCollection : ReadOnlyCollection<DataColumnSortInfo>
+    {
+        readonly Action changed;
+        internal DataColumnSortInfoCollection(Action changed) : base(new List<DataColumnSortInfo>()) => this.changed = changed;
+        public int GroupCount { get; private set; }
+        public void ClearAndAddRange(DataColumnSortInfo[] sortInfo, int groupCount = 0)
+        {
+            Items.Clear();
+            foreach (var info in sortInfo)
+                Items.Add(info);
+            GroupCount = Math.Min(groupCount, Count);
+            changed();
+        }
+    }
+
+    public class SummaryItem
+    {
+        public SummaryItem(DataColumnInfo columnInfo, SummaryItemType summaryType, object key, bool ignoreNullValues)
+        {
+            ColumnInfo = columnInfo;
+            SummaryType = summaryType;
+            Key = key ?? this;
+            IgnoreNullValues = ignoreNullValues;
+        }
+        public DataColumnInfo ColumnInfo { get; }
+        public SummaryItemType SummaryType { get; }
+        public object Key { get; }
+        public bool IgnoreNullValues { get; }
+        public object SummaryValue { get; internal set; }
+    }
+
+    public class SummaryItemCollection : ReadOnlyCollection<SummaryItem>
+    {
+        readonly Action changed;
+        internal SummaryItemCollection(Action changed) : base(new List<SummaryItem>()) => this.changed = changed;
+        public void ClearAndAddRange(SummaryItem[] items)
+        {
+            Items.Clear();
+            foreach (var item in items)
+                Items.Add(item);
+            changed();
+        }
+        public SummaryItem GetSummaryItemByKey(object key) => this.FirstOrDefault(i => Equals(i.Key, key));
+    }
+}
