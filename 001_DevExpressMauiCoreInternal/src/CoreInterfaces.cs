@@ -68,8 +68,56 @@ namespace DevExpress.Maui.Core.Internal {
         void OnListChanged(ListChangedEventArgs e);
     }
 
-    /// <summary>The core's data provider, as the grid owns it.</summary>
+    /// <summary>The core's data provider, as the grid calls it.</summary>
     public interface IDataGridDataProvider {
+        bool IsGrouped { get; }
+        bool IsSorted { get; }
+        int GroupRowCount { get; }
+        int VisibleRowCount { get; }
+        bool AutoExpandAllGroups { get; set; }
+        int SelectedRowHandle { get; set; }
+        DataColumnInfoCollection DataColumns { get; }
+        void SetDataSource(object dataSource, bool allowLiveDataShaping);
+        void SetFilter(CriteriaOperator actualFilterExpression, bool isActive);
+        void UpdateUnboundColumns();
+        void ResetGroupSummaries();
+        void ResetTotalSummaries();
+        void ResetSelection();
+        void BeginUpdate();
+        void EndUpdate();
+        void RefreshData();
+        void RefreshRow(int rowHandle);
+        void DeleteRow(int rowHandle);
+        void MoveRow(int sourceRowHandle, int targetRowHandle, Dictionary<string, object> sortColumnValues);
+        object GetRow(int rowHandle);
+        int GetRowHandle(int sourceRowIndex);
+        int GetRowHandleByVisibleIndex(int visibleIndex);
+        int GetVisibleIndexByRowHandle(int rowHandle);
+        int GetSourceRowIndex(int rowHandle);
+        object GetRowBySourceIndex(int sourceRowIndex);
+        int GetParentRowHandle(int rowHandle);
+        int GetChildRowCount(int groupRowHandle);
+        int GetChildRowHandle(int groupRowHandle, int childIndex);
+        object GetCellValue(int rowHandle, string fieldName);
+        string SetCellValue(int rowHandle, string fieldName, object value);
+        bool CanGetFieldValue(int rowHandle, string fieldName);
+        object GetGroupRowValue(int rowHandle);
+        string GetGroupDisplayValue(int rowHandle, out object groupRowValue);
+        bool IsGroupRow(int rowHandle);
+        bool IsGroupCollapsed(int groupRowHandle);
+        void ExpandGroupRow(int rowHandle);
+        void CollapseGroupRow(int rowHandle);
+        void ExpandAllGroups();
+        void CollapseAllGroups();
+        int FindRow(Predicate<object> predicate);
+        int FindRow(object row);
+        int FindRowByValue(string fieldName, object value);
+        void BeginRowEdit(int rowHandle);
+        void EndRowEdit(int rowHandle);
+        void EndCurrentRowEdit();
+        object GetGroupSummaryValue(int groupRowHandle, int index);
+        IReadOnlyList<DataSummary> GetGroupSummaries(int groupRowHandle);
+        object GetTotalSummaryValue(IDataGrid.ITotalSummary summary);
     }
 
     public interface IWeakEventListener {
