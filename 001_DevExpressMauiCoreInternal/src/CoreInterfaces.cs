@@ -47,6 +47,7 @@ namespace DevExpress.Maui.Core.Internal {
         void CloseEditor(bool x);
         void CloseEditorOnUpdateRows();
         string GetDisplayText(object value, int rowHandle, string fieldName);
+        IColumn GetColumnByFieldName(string fieldName);
         bool IsLocked();
         void OnDataControllerSelectionChanged();
         string[] GetOutlookLocalizedGroupIntervals();
@@ -118,6 +119,7 @@ namespace DevExpress.Maui.Core.Internal {
         object GetGroupSummaryValue(int groupRowHandle, int index);
         IReadOnlyList<DataSummary> GetGroupSummaries(int groupRowHandle);
         object GetTotalSummaryValue(IDataGrid.ITotalSummary summary);
+        void GroupAndSortData(IEnumerable<IDataGrid.IColumn> sortColumns);
     }
 
     public interface IWeakEventListener {
@@ -161,6 +163,12 @@ namespace DevExpress.Maui.Core.Internal {
     public interface IDataSourceRow {
     }
 
+    /// <summary>The color of an appearance property that is not set: its actual value comes from the theme.</summary>
+    public static class DXColor {
+        public static Microsoft.Maui.Graphics.Color Default => null;
+        public static Microsoft.Maui.Graphics.Color Transparent => Microsoft.Maui.Graphics.Colors.Transparent;
+    }
+
     public enum DataCollectionChangedType { Add, Remove, Replace, Move, Reset, ItemChanged, StructureChanged }
 
     /// <summary>
@@ -196,4 +204,13 @@ namespace DevExpress.Maui.Core.Internal {
 
 namespace DevExpress.Maui.Core {
     public enum DataFilterMode { Default, Value, DisplayText, Display, Excel, MultiSelect }
+    public enum DataFilterCondition { Default, Equals, Contains, StartsWith, EndsWith, Like }
+    public enum IconVisibility { Auto, Always, Never }
+    [Obsolete("Use DataFilterCondition instead.")]
+    public enum FilterMode { Contains, StartsWith }
+    public static class FilterModeExtensions {
+#pragma warning disable CS0618
+        public static DataFilterCondition ToFilterCondition(this FilterMode mode) => mode == FilterMode.Contains ? DataFilterCondition.Contains : DataFilterCondition.StartsWith;
+#pragma warning restore CS0618
+    }
 }

@@ -41,7 +41,7 @@ namespace DevExpress.Maui.DataGrid {
         /// </summary>
         [Obsolete("Use EditorFilterConditionProperty instead.")]
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public static readonly BindableProperty EditorFilterModeProperty = BindingUtils.Instance.CreateBindableProperty<ComboBoxColumn, FilterMode>(t => t.EditorFilterMode, FilterMode.StartsWith,
+        public static readonly BindableProperty EditorFilterModeProperty = BindingUtils.Instance.CreateBindableProperty<ComboBoxColumn, FilterMode>(t => t.EditorFilterMode, DevExpress.Maui.Core.FilterMode.StartsWith,
             newValueChanged: (x, o, n) => ((ComboBoxColumn)x).EditorFilterCondition = ((FilterMode)n).ToFilterCondition());
 
         [Obsolete("Use EditorFilterCondition instead.")]

@@ -656,7 +656,7 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
             case nameof(GridColumn.Caption):
                 UpdateHeaders();
                 break;
-            case nameof(GridColumn.LineBreakMode):
+            case nameof(TextColumnBase.LineBreakMode):
                 GridView?.UpdateRowSettings();
                 GridView?.UpdateTotalSummaryPanel();
                 break;
@@ -677,10 +677,10 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
                 // A ShowFilterIcon change is sent only for that column, using its visible index.
                 GridView?.UpdateShowFilterIcon(gridColumn.ShowFilterIcon, GetVisibleColumnIndex(gridColumn));
                 break;
-            case nameof(GridColumn.DisplayTemplate):
-            case nameof(GridColumn.EditTemplate):
-            case nameof(GridColumn.FilterDisplayTemplate):
-            case nameof(GridColumn.FilterEditTemplate):
+            case nameof(TemplateColumn.DisplayTemplate):
+            case nameof(TemplateColumn.EditTemplate):
+            case nameof(TemplateColumn.FilterDisplayTemplate):
+            case nameof(TemplateColumn.FilterEditTemplate):
                 GridView?.UpdateTemplateColumn();
                 break;
         }

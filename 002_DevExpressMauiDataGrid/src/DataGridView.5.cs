@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
+using Microsoft.Maui;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Maui.Core;

@@ -8,11 +8,9 @@ using DevExpress.Data.Filtering;
 using DevExpress.Maui.Core;
 using DevExpress.Maui.Core.Internal;
 using DevExpress.Maui.DataGrid.Internal;
-using DevExpress.Maui.Utils;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using Microsoft.Maui.Internal;
 using DevExpress.Maui.Editors;
 using DevExpress.Maui.Editors.Internal;
 using System.Runtime.CompilerServices;
@@ -35,116 +33,6 @@ namespace DevExpress.Maui.DataGrid {
         /// so zero is a valid request and cannot stand for "unset".
         /// </summary>
         public const double UnspecifiedHeight = -1;
-        /// <summary>
-        /// These descriptors are shared with GridDataProvider rather than registered here. A value
-        /// set on the grid is therefore read and written through the same property the data
-        /// provider uses, and both must stay the same instance.
-        /// </summary>
-        public readonly static BindableProperty ItemsSourceProperty = GridDataProvider.ItemsSourceProperty;
-        public readonly static BindableProperty AllowLiveDataShapingProperty = GridDataProvider.AllowLiveDataShapingProperty;
-        public readonly static BindableProperty AutoGenerateColumnsModeProperty;
-        public readonly static BindableProperty AllowSortProperty;
-        public readonly static BindableProperty SortModeProperty;
-        public readonly static BindableProperty AllowGroupCollapseProperty;
-        public readonly static BindableProperty IsReadOnlyProperty;
-        public readonly static BindableProperty EditorShowModeProperty;
-        public readonly static BindableProperty AutoExpandAllGroupsProperty;
-        public readonly static BindableProperty AdvancedColumnLayoutProperty;
-        /// <summary>
-        /// AllowGroup, AllowDeleteRows and AllowResizeColumns are registered but kept private. Only
-        /// members of this class can read or set them, and the matching CLR wrappers are private
-        /// too.
-        /// </summary>
-        readonly static BindableProperty AllowGroupProperty;
-        readonly static BindableProperty AllowDeleteRowsProperty;
-        readonly static BindableProperty AllowResizeColumnsProperty;
-        public readonly static BindableProperty AllowInitiallySelectedRowProperty;
-        public readonly static BindableProperty SelectionModeProperty;
-        public readonly static BindableProperty SelectedRowHandleProperty;
-        public readonly static BindableProperty SelectedItemProperty;
-        /// <summary>
-        /// Like the items source, the cascade flags reuse GridDataProvider's descriptors. The
-        /// public names on this class differ from the provider's field names, but the underlying
-        /// property is the same.
-        /// </summary>
-        public readonly static BindableProperty AllowCascadeUpdateProperty = GridDataProvider.DebugAllowCascadeUpdateProperty;
-        public readonly static BindableProperty AllowCascadeTreeCreationProperty = GridDataProvider.DebugAllowCascadeTreeCreationProperty;
-        public readonly static BindableProperty AllowVirtualHorizontalScrollingProperty;
-        public readonly static BindableProperty IsVerticalScrollBarVisibleProperty;
-        public readonly static BindableProperty IsHorizontalScrollBarVisibleProperty;
-        public readonly static BindableProperty ReduceHeightToContentProperty;
-        public readonly static BindableProperty RowHeightProperty;
-        public readonly static BindableProperty GroupRowHeightProperty;
-        public readonly static BindableProperty FullSwipeModeProperty;
-        public readonly static BindableProperty ColumnHeaderHeightProperty;
-        public readonly static BindableProperty IsColumnHeaderVisibleProperty;
-        public readonly static BindableProperty ShowGroupedColumnsProperty;
-        public readonly static BindableProperty IsPullToRefreshEnabledProperty;
-        public readonly static BindableProperty IsLoadMoreEnabledProperty;
-        public readonly static BindableProperty IsRefreshingProperty;
-        public readonly static BindableProperty PullToRefreshCommandProperty;
-        public readonly static BindableProperty LoadMoreCommandProperty;
-        public readonly static BindableProperty RowTapCommandProperty;
-        /// <summary>
-        /// Each read-only property is set through its private key, while the public descriptor only
-        /// allows reading. Calling SetValue with the public descriptor instead of the key throws
-        /// for read-only bindable properties.
-        /// </summary>
-        static readonly BindablePropertyKey IsEditingPropertyKey;
-        public readonly static BindableProperty IsEditingProperty;
-        static readonly BindablePropertyKey EditColumnPropertyKey;
-        public readonly static BindableProperty EditColumnProperty;
-        static readonly BindablePropertyKey EditRowHandlePropertyKey;
-        public readonly static BindableProperty EditRowHandleProperty;
-        static readonly BindablePropertyKey EditItemPropertyKey;
-        public readonly static BindableProperty EditItemProperty;
-        public readonly static BindableProperty GroupRowTemplateProperty;
-        public readonly static BindableProperty ColumnHeaderContentTemplateProperty;
-        public readonly static BindableProperty TotalSummaryTemplateProperty;
-        public readonly static BindableProperty GroupCaptionTemplateProperty;
-        public readonly static BindableProperty SwipeItemTemplateProperty;
-        public readonly static BindableProperty AllowDragDropRowsProperty;
-        public readonly static BindableProperty AllowDragDropSortedRowsProperty;
-        public readonly static BindableProperty RowDragPreviewTemplateProperty;
-        /// <summary>
-        /// Internal, unlike the drag preview template: only code in this assembly can assign the
-        /// drop preview.
-        /// </summary>
-        internal readonly static BindableProperty RowDropPreviewTemplateProperty;
-        public readonly static BindableProperty FilterStringProperty;
-        public readonly static BindableProperty FilterExpressionProperty;
-        public readonly static BindableProperty AutoFilterRowHeightProperty;
-        public readonly static BindableProperty ShowAutoFilterRowProperty;
-        public readonly static BindableProperty ShowFilterIconProperty;
-        static readonly BindablePropertyKey ActualFilterStringPropertyKey;
-        public readonly static BindableProperty ActualFilterStringProperty;
-        public readonly static BindableProperty FilterIconColorProperty;
-        public readonly static BindableProperty FixedColumnSeparatorThicknessProperty;
-        /// <summary>
-        /// Kept only so existing code that uses the old name still compiles. It is hidden from
-        /// IntelliSense, and new code should use FixedColumnSeparatorThicknessProperty.
-        /// </summary>
-        [Obsolete("Use FixedColumnSeparatorThicknessProperty  instead.")]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        public readonly static BindableProperty FixedColumnSeparatorWidthProperty;
-        public readonly static BindableProperty BorderThicknessProperty;
-        public readonly static BindableProperty BorderColorProperty;
-        public readonly static BindableProperty VerticalLineThicknessProperty;
-        public readonly static BindableProperty IndicatorColorProperty;
-        public readonly static BindableProperty RowDragPreviewShadowColorProperty;
-        public readonly static BindableProperty TotalSummaryHeightProperty;
-        public readonly static BindableProperty TotalSummaryVisibilityProperty;
-        public readonly static BindableProperty GroupSummaryTemplateProperty;
-        public readonly static BindableProperty RestoreCollectionsModeProperty;
-        /// <summary>
-        /// Single registrar shared by all instances of the grid.
-        /// </summary>
-        static readonly BindableRegistrar<DataGridView> registrar;
-        public readonly static BindableProperty SwipeItemAppearanceProperty;
-        public readonly static BindableProperty ColumnHeaderAppearanceProperty;
-        public readonly static BindableProperty CellAppearanceProperty;
-        public readonly static BindableProperty GroupRowAppearanceProperty;
-        public readonly static BindableProperty TotalSummaryAppearanceProperty;
 
         public object ItemsSource {
             get { return GetValue(ItemsSourceProperty); }

@@ -48,7 +48,7 @@ namespace DevExpress.Maui.DataGrid {
 			int rowHandle = dataGridView.FindRowHandle(item);
 			// Builds the edit state for the whole row; the empty field name marks a row-level cell
 			// index.
-			ViewModel = dataGridView.GetEditRowViewModel(new Internal.CellIndex(rowHandle, string.Empty), false);
+			ViewModel = dataGridView.GetEditRowViewModel(new CellIndex(rowHandle, string.Empty), false);
 			if(template == null) {
 				return CreateDefaultContent(rowHandle);
 			} else {

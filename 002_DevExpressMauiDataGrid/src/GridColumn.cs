@@ -357,6 +357,7 @@ namespace DevExpress.Maui.DataGrid {
         /// Listeners are only notified when someone is subscribed, so no event arguments are
         /// created on an unwatched column.
         /// </summary>
+        internal void SetValueCore(BindableProperty property, object value) => SetValue(property, value);
         protected void RaiseAfterPropertyChanged(string propertyName) {
             if(AfterPropertyChanged != null) {
                 PropertyChangedEventArgs eventArgs = new PropertyChangedEventArgs(propertyName);

@@ -1,6 +1,8 @@
 using DevExpress.Maui.Core;
 
 namespace DevExpress.Maui.DataGrid {
+    public enum GridStringId { GridOutlookIntervals, EditorFormPage_Save, EditorFormPage_EditValues, TotalSummaryDisplayFormat, GroupSummaryCountDisplayFormat, GroupCaptionDisplayFormat, GroupSummaryShortDisplayFormat, GroupSummaryDisplayFormat, GroupIntervalYearDisplayFormat, GroupIntervalMonthDisplayFormat, Caption_SummaryNone, Caption_SummarySum, Caption_SummaryMin, Caption_SummaryMax, Caption_SummaryCount, Caption_SummaryAverage, Caption_SummaryCustom }
+
     public class GridLocalizer : ViewLocalizerBase<GridStringId> {
         static GridLocalizer() {
             // Entries are separated by ';'. The empty entries still take up positions, so removing

@@ -10,7 +10,6 @@ namespace DevExpress.Maui.DataGrid {
     using System.ComponentModel.DataAnnotations;
     using Microsoft.Maui.Controls.PlatformConfiguration;
     using DevExpress.Maui.Editors.Internal;
-    using DevExpress.Maui.Core.Native;
     using Microsoft.Maui.Controls.Shapes;
     /// <summary>
     /// Read-only image column with sorting, auto filter and grouping turned off.
@@ -31,5 +30,11 @@ namespace DevExpress.Maui.DataGrid {
             return TextAlignment.Center;
         }
         internal override void Accept(IGridColumnVisitor visitor) => visitor.Visit(this);
+        protected override VisualElement CreateEditorCore(bool isAutoRow) => new Image();
+        protected override void SetupEditor(VisualElement editableView, bool isAutoRow) { }
+        protected override void SubscribeEditor(VisualElement editableView, bool isAutoRow) { }
+        internal override void UpdateEditableViewContent(VisualElement editableView, object value) => ((Image)editableView).Source = value as ImageSource;
+        internal override void OnOpenEditableView(VisualElement editableView) { }
+        internal override object GetEditValue(VisualElement editableView) => ((Image)editableView).Source;
     }
 }

@@ -8,20 +8,40 @@ namespace DevExpress.Data
     /// <summary>A field of the rows: a property (or nested property path) of the items, or an unbound column.</summary>
     public class DataColumnInfo
     {
-        public DataColumnInfo(string name, Type type, Func<object, object> getter, Action<object, object> setter)
+        public DataColumnInfo(PropertyDescriptor propertyDescriptor, UnboundColumnInfo unbound = null)
         {
-            Name = name;
-            Type = type;
-            Getter = getter;
-            Setter = setter;
+            PropertyDescriptor = propertyDescriptor;
+            Unbound = unbound;
         }
-        public string Name { get; }
-        public Type Type { get; }
-        public bool ReadOnly => Setter == null && Unbound == null;
-        public UnboundColumnInfo Unbound { get; init; }
-        internal Func<object, object> Getter { get; }
-        internal Action<object, object> Setter { get; }
+        public PropertyDescriptor PropertyDescriptor { get; }
+        public string Name => PropertyDescriptor.Name;
+        public Type Type => PropertyDescriptor.PropertyType;
+        public Type GetDataType() => Type;
+        public bool ReadOnly => PropertyDescriptor.IsReadOnly && Unbound == null;
+        public UnboundColumnInfo Unbound { get; }
         public override string ToString() => Name;
+    }
+
+    /// <summary>A column that is not a plain property of the items: a nested path or an unbound column.</summary>
+    sealed class ColumnPropertyDescriptor : PropertyDescriptor
+    {
+        readonly Type type;
+        readonly Func<object, object> getter;
+        readonly Action<object, object> setter;
+        public ColumnPropertyDescriptor(string name, Type type, Func<object, object> getter, Action<object, object> setter) : base(name, null)
+        {
+            this.type = type;
+            this.getter = getter;
+            this.setter = setter;
+        }
+        public override Type ComponentType => typeof(object);
+        public override bool IsReadOnly => setter == null;
+        public override Type PropertyType => type;
+        public override bool CanResetValue(object component) => false;
+        public override object GetValue(object component) => getter?.Invoke(component);
+        public override void ResetValue(object component) { }
+        public override void SetValue(object component, object value) => setter?.Invoke(component, value);
+        public override bool ShouldSerializeValue(object component) => false;
     }
 
     public class DataColumnInfoCollection : ReadOnlyCollection<DataColumnInfo>

@@ -7,6 +7,14 @@ using System.Text;
 using System.Text.RegularExpressions;
 using DevExpress.Data;
 
+namespace DevExpress.Data.Filtering.Exceptions
+{
+    public class CriteriaParserException : FormatException
+    {
+        public CriteriaParserException(string message) : base(message) { }
+    }
+}
+
 namespace DevExpress.Data.Filtering
 {
     public enum BinaryOperatorType { Equal, NotEqual, Greater, Less, LessOrEqual, GreaterOrEqual, Like, Plus, Minus, Multiply, Divide, Modulo }
@@ -28,8 +36,18 @@ namespace DevExpress.Data.Filtering
         public static CriteriaOperator TryParse(string text)
         {
             try { return string.IsNullOrWhiteSpace(text) ? null : Parse(text); }
-            catch (FormatException) { return null; }
+            catch (Exceptions.CriteriaParserException) { return null; }
         }
+
+        public static implicit operator CriteriaOperator(string value) => new OperandValue(value);
+        public static implicit operator CriteriaOperator(int value) => new OperandValue(value);
+        public static implicit operator CriteriaOperator(decimal value) => new OperandValue(value);
+        public static implicit operator CriteriaOperator(double value) => new OperandValue(value);
+        public static implicit operator CriteriaOperator(DateTime value) => new OperandValue(value);
+        public static implicit operator CriteriaOperator(bool value) => new OperandValue(value);
+        public static implicit operator CriteriaOperator(long value) => new OperandValue(value);
+        public static implicit operator CriteriaOperator(float value) => new OperandValue(value);
+        public static implicit operator CriteriaOperator(TimeSpan value) => new OperandValue(value);
 
         public static bool ReferenceEqualsNull(CriteriaOperator criteria) => ReferenceEquals(criteria, null);
         public static string ToString(CriteriaOperator criteria) => criteria?.ToString() ?? string.Empty;
@@ -130,8 +148,8 @@ namespace DevExpress.Data.Filtering
             BeginExpression = beginExpression;
             EndExpression = endExpression;
         }
-        public BetweenOperator(string propertyName, object begin, object end)
-            : this(new OperandProperty(propertyName), new OperandValue(begin), new OperandValue(end)) { }
+        public BetweenOperator(string propertyName, CriteriaOperator beginExpression, CriteriaOperator endExpression)
+            : this(new OperandProperty(propertyName), beginExpression, endExpression) { }
         public CriteriaOperator TestExpression { get; }
         public CriteriaOperator BeginExpression { get; }
         public CriteriaOperator EndExpression { get; }
@@ -244,6 +262,35 @@ namespace DevExpress.Data.Filtering
         public override string ToString() => $"{OperatorType}({string.Join(", ", Operands)})";
     }
 
+    /// <summary>Splits a criteria joined with And into the parts about each column.</summary>
+    public static class CriteriaColumnAffinityResolver
+    {
+        /// <summary>Each part keyed by the first column it names; parts about the same column are joined with And.</summary>
+        public static Dictionary<OperandProperty, CriteriaOperator> SplitByColumnsWithOptionalLegacyFallback(CriteriaOperator criteria)
+        {
+            var result = new Dictionary<OperandProperty, CriteriaOperator>();
+            var parts = criteria is GroupOperator { OperatorType: GroupOperatorType.And } and ? and.Operands : criteria is null ? new List<CriteriaOperator>() : new List<CriteriaOperator> { criteria };
+            foreach (var part in parts)
+            {
+                var key = FirstProperty(part) ?? new OperandProperty(string.Empty);
+                result[key] = result.TryGetValue(key, out var existing) ? CriteriaOperator.And(existing, part) : part;
+            }
+            return result;
+        }
+
+        static OperandProperty FirstProperty(CriteriaOperator criteria) => criteria switch
+        {
+            OperandProperty p => p,
+            BinaryOperator b => FirstProperty(b.LeftOperand) ?? FirstProperty(b.RightOperand),
+            BetweenOperator b => FirstProperty(b.TestExpression),
+            InOperator i => FirstProperty(i.LeftOperand),
+            UnaryOperator u => FirstProperty(u.Operand),
+            GroupOperator g => g.Operands.Select(FirstProperty).FirstOrDefault(p => p != null),
+            FunctionOperator f => f.Operands.Select(FirstProperty).FirstOrDefault(p => p != null),
+            _ => null,
+        };
+    }
+
     /// <summary>Reads the text form that ToString writes (and the usual hand-written variants).</summary>
     sealed class Parser
     {
@@ -259,7 +306,7 @@ namespace DevExpress.Data.Filtering
                 if (char.IsWhiteSpace(text[index])) { index++; continue; }
                 var match = Token.Match(text, index);
                 if (!match.Success)
-                    throw new FormatException($"Unexpected text at {index}: {text[index..]}");
+                    throw new Exceptions.CriteriaParserException($"Unexpected text at {index}: {text[index..]}");
                 var kind = new[] { "num", "str", "date", "field", "op", "id" }.First(k => match.Groups[k].Success);
                 tokens.Add((kind, match.Groups[kind].Value));
                 index = match.Index + match.Length;
@@ -273,14 +320,14 @@ namespace DevExpress.Data.Filtering
 
         void Expect(string op)
         {
-            if (!IsOp(op)) throw new FormatException($"'{op}' expected");
+            if (!IsOp(op)) throw new Exceptions.CriteriaParserException($"'{op}' expected");
             position++;
         }
 
         public CriteriaOperator Parse()
         {
             var result = Or();
-            if (position != tokens.Count) throw new FormatException($"Unexpected '{Peek.text}'");
+            if (position != tokens.Count) throw new Exceptions.CriteriaParserException($"Unexpected '{Peek.text}'");
             return result;
         }
 
@@ -338,7 +385,7 @@ namespace DevExpress.Data.Filtering
                 position++;
                 var not = IsWord("Not");
                 if (not) position++;
-                if (!IsWord("Null")) throw new FormatException("'Null' expected");
+                if (!IsWord("Null")) throw new Exceptions.CriteriaParserException("'Null' expected");
                 position++;
                 var isNull = new UnaryOperator(UnaryOperatorType.IsNull, left);
                 return not ? new UnaryOperator(UnaryOperatorType.Not, isNull) : isNull;
@@ -412,7 +459,7 @@ namespace DevExpress.Data.Filtering
                     if (text.Equals("False", StringComparison.OrdinalIgnoreCase)) return new OperandValue(false);
                     if (text.Equals("Null", StringComparison.OrdinalIgnoreCase)) return new OperandValue(null);
                     if (!IsOp("(")) return new OperandProperty(text);
-                    if (!Enum.TryParse<FunctionOperatorType>(text, true, out var function)) throw new FormatException($"Unknown function {text}");
+                    if (!Enum.TryParse<FunctionOperatorType>(text, true, out var function)) throw new Exceptions.CriteriaParserException($"Unknown function {text}");
                     position++;
                     var args = new List<CriteriaOperator>();
                     if (!IsOp(")"))
@@ -423,7 +470,7 @@ namespace DevExpress.Data.Filtering
                     Expect(")");
                     return new FunctionOperator(function, args.ToArray());
             }
-            throw new FormatException(kind == "end" ? "Unexpected end of the criteria" : $"Unexpected '{text}'");
+            throw new Exceptions.CriteriaParserException(kind == "end" ? "Unexpected end of the criteria" : $"Unexpected '{text}'");
         }
     }
 }

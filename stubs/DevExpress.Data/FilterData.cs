@@ -92,10 +92,22 @@ namespace DevExpress.Data.Helpers
 
 namespace DevExpress.Utils
 {
+    public enum DefaultBoolean { True, False, Default }
+
     public class FormatInfo
     {
         public FormatInfo(string formatString) => FormatString = formatString;
         public string FormatString { get; }
+    }
+}
+
+namespace DevExpress.Utils.Helpers
+{
+    public static class NativeField
+    {
+        /// <summary>The first instance field of the type with one of the names, public or not; null when none.</summary>
+        public static System.Reflection.FieldInfo Ensure(Type type, params string[] names) =>
+            type == null ? null : names.Select(n => type.GetField(n, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)).FirstOrDefault(f => f != null);
     }
 }
 

@@ -169,14 +169,14 @@ namespace DevExpress.Data
             else if (ItemType(list) is Type type) properties = TypeDescriptor.GetProperties(type);
             if (properties != null && DataClient is IDataControllerData2 data2) properties = data2.PatchPropertyDescriptorCollection(properties);
             foreach (PropertyDescriptor p in properties ?? new PropertyDescriptorCollection(null))
-                result.Add(new DataColumnInfo(p.Name, p.PropertyType, p.GetValue, p.IsReadOnly ? null : p.SetValue));
+                result.Add(new DataColumnInfo(p));
             if (DataClient is IDataControllerData2 complex)
                 foreach (var path in complex.GetComplexColumns() ?? new ComplexColumnInfoCollection())
                     if (result.All(c => c.Name != path)) result.Add(ComplexColumn(path));
             foreach (var unbound in DataClient?.GetUnboundColumns() ?? new UnboundColumnInfoCollection())
             {
                 result.RemoveAll(c => c.Name == unbound.Name);
-                result.Add(new DataColumnInfo(unbound.Name, unbound.DataType, null, null) { Unbound = unbound });
+                result.Add(new DataColumnInfo(new ColumnPropertyDescriptor(unbound.Name, unbound.DataType, null, null), unbound));
             }
             Columns = new DataColumnInfoCollection(result);
             if (notify) VisualClient?.UpdateColumns();
@@ -207,7 +207,7 @@ namespace DevExpress.Data
                     row = TypeDescriptor.GetProperties(row)[names[i]]?.GetValue(row);
                 if (row != null) TypeDescriptor.GetProperties(row)[names[^1]]?.SetValue(row, value);
             }
-            return new DataColumnInfo(path, typeof(object), Get, Set);
+            return new DataColumnInfo(new ColumnPropertyDescriptor(path, typeof(object), Get, Set));
         }
         #endregion
 
@@ -215,7 +215,7 @@ namespace DevExpress.Data
         public object GetListSourceRowValue(int listSourceRow, DataColumnInfo column)
         {
             if (column == null || list == null || listSourceRow < 0 || listSourceRow >= list.Count) return null;
-            if (column.Unbound == null) return column.Getter(list[listSourceRow]);
+            if (column.Unbound == null) return column.PropertyDescriptor.GetValue(list[listSourceRow]);
             object value = null;
             if (!string.IsNullOrEmpty(column.Unbound.Expression) && CriteriaOperator.TryParse(column.Unbound.Expression) is CriteriaOperator expression)
                 value = expression.Evaluate(name => GetListSourceRowValue(listSourceRow, Columns[name]));
@@ -245,8 +245,8 @@ namespace DevExpress.Data
             try
             {
                 if (column.Unbound != null) DataClient?.SetUnboundData(source, column, value);
-                else if (column.Setter == null) throw new InvalidOperationException($"{fieldName} is read-only.");
-                else column.Setter(list[source], ConvertTo(value, column.Type));
+                else if (column.PropertyDescriptor.IsReadOnly) throw new InvalidOperationException($"{fieldName} is read-only.");
+                else column.PropertyDescriptor.SetValue(list[source], ConvertTo(value, column.Type));
             }
             catch (Exception e)
             {

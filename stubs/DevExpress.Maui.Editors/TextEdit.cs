@@ -1,9 +1,18 @@
-// Stand-in for the editors library's text editors: bindable properties for what the app's XAML
-// sets, and a Text that works. Nothing is drawn on plain net10.0.
+// Stand-in for the editors library: the editors the app and the grid name, with bindable
+// properties for what XAML sets, plain properties for what code sets, values that work and the
+// change events the grid subscribes to. Nothing is drawn on plain net10.0.
+using DevExpress.Maui.Core;
+using Microsoft.Maui.Controls.Internals;
+
 namespace DevExpress.Maui.Editors;
 
-public enum IconVisibility { Auto, Always, Never }
 public enum AutofillContentType { None, Password, Username }
+public enum CheckBoxPosition { Default, Start, End }
+public enum LoadingProgressMode { Default, Auto, Manual }
+public enum UpDownIconAlignment { Default, Start, End }
+public enum TimeFormatMode { InheritedFormatter, HourFormat12, HourFormat24 }
+public enum DXCalendarViewType { Day, Month, Year }
+public enum AutoCompleteEditTextChangeReason { UserInput, ItemSelected, ProgrammaticChange }
 
 public class EditBase : ContentView
 {
@@ -25,18 +34,55 @@ public class EditBase : ContentView
     public Color FocusedBorderColor { get => (Color)GetValue(FocusedBorderColorProperty); set => SetValue(FocusedBorderColorProperty, value); }
     public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
     public double TextFontSize { get => (double)GetValue(TextFontSizeProperty); set => SetValue(TextFontSizeProperty, value); }
+
+    public double BoxMinHeight { get; set; }
+    public Thickness BoxPadding { get; set; }
+    public double BorderThickness { get; set; }
+    public double FocusedBorderThickness { get; set; }
+    public CornerRadius CornerRadius { get; set; }
+    public bool IsStartIconVisible { get; set; }
+    public bool IsEndIconVisible { get; set; }
+    public bool IsErrorIconVisible { get; set; }
+    public TextAlignment TextHorizontalAlignment { get; set; }
+    public TextAlignment TextVerticalAlignment { get; set; }
+    public LayoutAlignment IconVerticalAlignment { get; set; }
+    public string TextFontFamily { get; set; }
+    public IconVisibility ClearIconVisibility { get; set; }
+    public string PlaceholderText { get; set; }
+    public bool HasError { get; set; }
+    public string ErrorText { get; set; }
+    public bool IsReadOnly { get; set; }
+
+    /// <summary>Sets a property and raises the change event when the value differs.</summary>
+    protected void Change<T>(ref T field, T value, EventHandler handler)
+    {
+        if (EqualityComparer<T>.Default.Equals(field, value)) return;
+        field = value;
+        handler?.Invoke(this, EventArgs.Empty);
+    }
 }
 
 public class TextEditBase : EditBase
 {
-    public static readonly BindableProperty TextProperty = Create<TextEditBase, string>(nameof(Text));
+    public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(TextEditBase), null, BindingMode.TwoWay,
+        propertyChanged: (b, o, n) => ((TextEditBase)b).TextChanged?.Invoke(b, EventArgs.Empty));
     public static readonly BindableProperty KeyboardProperty = Create<TextEditBase, Keyboard>(nameof(Keyboard), Keyboard.Default);
 
     public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
     public Keyboard Keyboard { get => (Keyboard)GetValue(KeyboardProperty); set => SetValue(KeyboardProperty, value); }
+    public int CursorPosition { get; set; }
+    public event EventHandler TextChanged;
 }
 
 public class TextEdit : TextEditBase
+{
+    public static readonly BindableProperty MaskProperty = Create<TextEdit, string>(nameof(Mask));
+    public static readonly BindableProperty MaskPlaceholderCharProperty = Create<TextEdit, char>(nameof(MaskPlaceholderChar), '_');
+    public string Mask { get => (string)GetValue(MaskProperty); set => SetValue(MaskProperty, value); }
+    public char MaskPlaceholderChar { get => (char)GetValue(MaskPlaceholderCharProperty); set => SetValue(MaskPlaceholderCharProperty, value); }
+}
+
+public class MultilineEdit : TextEditBase
 {
 }
 
@@ -49,4 +95,137 @@ public class PasswordEdit : TextEditBase
     public Color PasswordIconColor { get => (Color)GetValue(PasswordIconColorProperty); set => SetValue(PasswordIconColorProperty, value); }
     public IconVisibility PasswordIconVisibility { get => (IconVisibility)GetValue(PasswordIconVisibilityProperty); set => SetValue(PasswordIconVisibilityProperty, value); }
     public AutofillContentType AutofillContentType { get => (AutofillContentType)GetValue(AutofillContentTypeProperty); set => SetValue(AutofillContentTypeProperty, value); }
+}
+
+public class NumericEdit : EditBase
+{
+    object value;
+    public object Value { get => value; set => Change(ref this.value, value, ValueChanged); }
+    public string DisplayFormat { get; set; }
+    public decimal MinValue { get; set; } = decimal.MinValue;
+    public decimal MaxValue { get; set; } = decimal.MaxValue;
+    public bool AllowLooping { get; set; }
+    public bool AllowNullValue { get; set; }
+    public decimal StepValue { get; set; } = 1;
+    public int MaxDecimalDigitCount { get; set; }
+    public bool SelectValueOnFocus { get; set; }
+    public ReturnType ReturnType { get; set; }
+    public bool IsUpDownIconVisible { get; set; }
+    public UpDownIconAlignment UpDownIconAlignment { get; set; }
+    public event EventHandler ValueChanged;
+}
+
+public class DateEdit : EditBase
+{
+    DateTime? date;
+    public DateTime? Date { get => date; set => Change(ref date, value, DateChanged); }
+    public bool UseNativePicker { get; set; }
+    public DayOfWeek PickerFirstDayOfWeek { get; set; }
+    public bool PickerShowTrailingDays { get; set; }
+    public DateTime PickerDisplayDate { get; set; }
+    public DXCalendarViewType PickerActiveViewType { get; set; }
+    public string DisplayFormat { get; set; }
+    public DateTime MinDate { get; set; } = DateTime.MinValue;
+    public DateTime MaxDate { get; set; } = DateTime.MaxValue;
+    public bool IsDateIconVisible { get; set; }
+    public bool IsPickerShown { get; set; }
+    public event EventHandler DateChanged;
+    public event EventHandler<CustomSelectableCellAppearanceEventArgs> PickerCustomDayCellAppearance;
+    public event EventHandler<CustomDayOfWeekCellAppearanceEventArgs> PickerCustomDayOfWeekCellAppearance;
+    public event EventHandler<CustomSelectableCellAppearanceEventArgs> PickerCustomMonthCellAppearance;
+    public event EventHandler<CustomSelectableCellAppearanceEventArgs> PickerCustomYearCellAppearance;
+    public event EventHandler<DisableDateEventArgs> PickerDisableDate;
+
+    /// <summary>Whether the picker would offer this day: DisableDate handlers may refuse it.</summary>
+    public bool IsDateEnabled(DateTime day)
+    {
+        var args = new DisableDateEventArgs(day);
+        PickerDisableDate?.Invoke(this, args);
+        return !args.IsDisabled && day >= MinDate && day <= MaxDate;
+    }
+}
+
+public class TimeEdit : EditBase
+{
+    DateTime? time;
+    public DateTime? Time { get => time; set => Change(ref time, value, TimeChanged); }
+    public TimeSpan TimeSpan { get => time?.TimeOfDay ?? TimeSpan.Zero; set => Time = DateTime.Today + value; }
+    public TimeFormatMode TimeFormatMode { get; set; }
+    public bool IsTimeIconVisible { get; set; }
+    public bool IsPickerShown { get; set; }
+    public event EventHandler TimeChanged;
+}
+
+public class CheckEdit : EditBase
+{
+    bool? isChecked = false;
+    public bool? IsChecked { get => isChecked; set => Change(ref isChecked, value, CheckedChanged); }
+    public double CheckBoxIndent { get; set; }
+    public bool AllowIndeterminateInput { get; set; }
+    public CheckBoxPosition CheckBoxPosition { get; set; }
+    public TextAlignment CheckBoxAlignment { get; set; }
+    public Color CheckedCheckBoxColor { get; set; }
+    public Color CheckBoxColor { get; set; }
+    public event EventHandler CheckedChanged;
+}
+
+/// <summary>A drop-down list: SelectedValue is the chosen item's ValueMember (or the item itself).</summary>
+public class ComboBoxEdit : EditBase
+{
+    object selectedValue;
+    public System.Collections.IEnumerable ItemsSource { get; set; }
+    public string ValueMember { get; set; }
+    public string DisplayMember { get; set; }
+    public bool IsFilterEnabled { get; set; }
+    public DataFilterCondition FilterCondition { get; set; }
+    public StringComparison FilterComparisonType { get; set; }
+    public bool IsDropDownIconVisible { get; set; }
+    public bool IsDropDownOpen { get; set; }
+    public object SelectedValue { get => selectedValue; set => Change(ref selectedValue, value, SelectionChanged); }
+    public event EventHandler SelectionChanged;
+}
+
+public class AutoCompleteEdit : EditBase
+{
+    public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(AutoCompleteEdit), null, BindingMode.TwoWay,
+        propertyChanged: (b, o, n) => ((AutoCompleteEdit)b).TextChanged?.Invoke(b, new AutoCompleteEditTextChangedEventArgs(AutoCompleteEditTextChangeReason.UserInput)));
+    public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+    public Thickness DropDownItemPadding { get; set; }
+    public string NoResultsFoundText { get; set; }
+    public LoadingProgressMode LoadingProgressMode { get; set; }
+    public string DisplayMember { get; set; }
+    public ItemsSourceProviderBase ItemsSourceProvider { get; set; }
+    public IconVisibility SubmitIconVisibility { get; set; }
+    public event EventHandler<AutoCompleteEditTextChangedEventArgs> TextChanged;
+}
+
+/// <summary>Gives an auto-complete editor its suggestions for the typed text.</summary>
+public abstract class ItemsSourceProviderBase : BindableObject
+{
+}
+
+public class AutoCompleteEditTextChangedEventArgs : EventArgs
+{
+    public AutoCompleteEditTextChangedEventArgs(AutoCompleteEditTextChangeReason reason) => Reason = reason;
+    public AutoCompleteEditTextChangeReason Reason { get; }
+}
+
+public class DisableDateEventArgs : EventArgs
+{
+    public DisableDateEventArgs(DateTime date) => Date = date;
+    public DateTime Date { get; }
+    public bool IsDisabled { get; set; }
+}
+
+public class CustomSelectableCellAppearanceEventArgs : EventArgs
+{
+    public DateTime Date { get; init; }
+    public Color BackgroundColor { get; set; }
+    public Color TextColor { get; set; }
+}
+
+public class CustomDayOfWeekCellAppearanceEventArgs : EventArgs
+{
+    public DayOfWeek DayOfWeek { get; init; }
+    public Color TextColor { get; set; }
 }

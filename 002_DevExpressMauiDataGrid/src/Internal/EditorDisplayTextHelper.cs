@@ -1,3 +1,4 @@
+using DevExpress.Maui.Core.Internal;
 using DevExpress.Maui.Editors;
 using DevExpress.Maui.Editors.Internal;
 using System;

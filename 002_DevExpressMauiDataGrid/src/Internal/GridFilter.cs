@@ -1,7 +1,6 @@
 namespace DevExpress.Maui.DataGrid.Internal {
     using DevExpress.Maui.Core;
     using DevExpress.Data.Filtering;
-    using DevExpress.Maui.DataGrid.Helper;
     using System;
     using System.Collections.Generic;
     using System.Linq;
