@@ -94,7 +94,8 @@ namespace DevExpress.Data
             currentRow = InvalidRow;
             currentObject = null;
             collapsed.Clear();
-            RePopulateColumns(true);
+            RePopulateColumns(false);
+            VisualClient?.ColumnsRenewed();
             RefreshData();
         }
 

@@ -6,7 +6,7 @@ using System.ComponentModel;
 namespace DevExpress.Maui.Controls;
 
 public enum PopupVerticalAlignment { Top, Center, Bottom, Stretch }
-public enum PopupHorizontalAlignment { Start, Center, End, Stretch }
+public enum PopupHorizontalAlignment { Start, Center, End, Stretch, Left, Right }
 public enum Placement { Top, Bottom, Left, Right }
 
 public class DXPopup : ContentView

@@ -25,7 +25,9 @@ public static class Screen
             var line = Describe(child, names);
             if (line != null)
                 output.WriteLine(indent + line.Replace("\n", "\\n"));
-            if (child is ItemsView items)
+            if (child is DevExpress.Maui.DataGrid.DataGridView grid)
+                PrintGrid(grid, output, indent + "  ");
+            else if (child is ItemsView items)
             {
                 var i = 0;
                 foreach (var tile in Tiles(items))
@@ -34,6 +36,27 @@ public static class Screen
             else
                 Print(child, names, output, line != null && child.GetType().Name == "DXPopup" ? indent + "  " : indent);
         }
+    }
+
+    /// <summary>A grid as its renderer reads it: captions, rows (group rows with caption and summaries), totals.</summary>
+    static void PrintGrid(DevExpress.Maui.DataGrid.DataGridView grid, TextWriter output, string indent)
+    {
+        var provider = (DevExpress.Maui.DataGrid.Internal.IGridDataProvider)grid;
+        var columns = grid.VisibleColumns;
+        output.WriteLine($"{indent}| {string.Join(" | ", columns.Select(c => c.ActualCaption))} |");
+        for (var i = 0; i < provider.VisibleRowCount; i++)
+        {
+            if (provider.IsGroupRow(i))
+            {
+                var group = provider.GetGroupRowData(i, null);
+                output.WriteLine($"{indent}{(group.IsCollapsed ? "+" : "-")} {group.GroupText} {group.Summary}".TrimEnd());
+            }
+            else
+                output.WriteLine($"{indent}| {string.Join(" | ", columns.Select(c => provider.GetCellDisplayText(c.FieldName, i)))} |");
+        }
+        var totals = columns.Select((c, i) => string.Join("; ", provider.GetTotalSummary(i))).ToList();
+        if (totals.Any(t => t.Length > 0))
+            output.WriteLine($"{indent}totals: {string.Join(" | ", totals)}");
     }
 
     static string Describe(object view, Dictionary<object, string> names)
@@ -46,6 +69,8 @@ public static class Screen
                 return $"{type} {name}: [{string.Join(", ", picker.Items)}] selected: {picker.SelectedItem switch { null => "none", string s => s, _ => picker.Items.ElementAtOrDefault(picker.SelectedIndex) }}";
             case ItemsView items:
                 return $"{type} {name}: {(items.ItemsSource as IEnumerable)?.Cast<object>().Count() ?? 0} items";
+            case DevExpress.Maui.DataGrid.DataGridView grid:
+                return $"{type} {name}: {grid.VisibleRowCount} rows";
             case ZXing.Net.Maui.Controls.CameraBarcodeReaderView camera:
                 return $"{type} {name}: detecting {camera.IsDetecting}, torch {camera.IsTorchOn}";
         }

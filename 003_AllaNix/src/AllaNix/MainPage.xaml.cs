@@ -37,6 +37,7 @@ namespace AllaNix
             Settings.allInfo.ObjectDict = await MethodExecute.GetListObjects();
             App.Database.ClearDataBase();
             App.Database.WriteAll(Settings.allInfo);
+            await Navigation.PushAsync(new RevisionPage());
         }
 
         private async void ContentPage_Loaded(object sender, EventArgs e)

@@ -92,9 +92,6 @@ namespace AllaNix.Views
             switch (action)
             {
                 case "Отправить и удалить с устройства":
-                    // This choice deletes the rows from the device and sends nothing.
-                    App.Database.DeleteItemOperations(DocNumber, Settings.CurrentObject.ID, OperType);
-                    break;
                 case "Отправить и оставить на устройстве":
                     List<OperationsMobile> listopm = new List<OperationsMobile>();
 
@@ -111,6 +108,8 @@ namespace AllaNix.Views
                     // The call blocks the UI thread until the server answers, and failures are
                     // swallowed, so the page closes either way.
                     MethodExecute.SaveOperations(listopm, OperType);
+                    if (action == "Отправить и удалить с устройства")
+                        App.Database.DeleteItemOperations(DocNumber, Settings.CurrentObject.ID, OperType);
                     break;
                 case "Отмена":
                     // Only cancelling keeps the page open.
