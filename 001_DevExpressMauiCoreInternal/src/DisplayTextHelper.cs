@@ -50,9 +50,11 @@ namespace DevExpress.Maui.Core.Internal {
         /// (which may name the column as {1}), "COUNT=3" for a count, else "Price: SUM=12.50".
         /// </summary>
         public string GetGroupSummaryString(string columnDisplayFormat, string summaryDisplayFormat, string fieldName, DataSummaryType type, object value, string columnCaption) {
+            if(string.IsNullOrEmpty(columnCaption))
+                columnCaption = fieldName;
             if(!string.IsNullOrEmpty(summaryDisplayFormat)) {
                 try {
-                    return string.Format(CreateFormatString(summaryDisplayFormat), value, columnCaption ?? fieldName);
+                    return string.Format(CreateFormatString(summaryDisplayFormat), value, columnCaption);
                 }
                 catch(FormatException) {
                     return GetDisplayText(null, value);
@@ -60,7 +62,7 @@ namespace DevExpress.Maui.Core.Internal {
             }
             if(type == DataSummaryType.Count)
                 return $"{GetSummaryCaption(type)}={GetDisplayText(null, value)}";
-            return $"{columnCaption ?? fieldName}: {GetSummaryCaption(type)}={GetDisplayText(columnDisplayFormat, value)}";
+            return $"{columnCaption}: {GetSummaryCaption(type)}={GetDisplayText(columnDisplayFormat, value)}";
         }
         static string GetSummaryCaption(DataSummaryType type) {
             switch(type) {

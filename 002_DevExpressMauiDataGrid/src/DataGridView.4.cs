@@ -241,13 +241,16 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
             // The native view animates first. The data is reordered in the callback, inside an
             // update so the view refreshes once, and the completion runs after the flag is
             // cleared.
-            GridView.MoveRow(fromVisibleIndex, toVisibleIndex, () => {
-                GridView.BeginUpdate();
+            // Without a native view (no renderer) there is nothing to animate: the data moves at once.
+            Action move = () => {
+                GridView?.BeginUpdate();
                 MoveRowCore(fromVisibleIndex, toVisibleIndex);
                 areRowsMoving = false;
-                GridView.EndUpdate();
+                GridView?.EndUpdate();
                 completion?.Invoke();
-            });
+            };
+            if(GridView == null) move();
+            else GridView.MoveRow(fromVisibleIndex, toVisibleIndex, move);
         }
     }
 
@@ -703,6 +706,9 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
         var columnCount = Columns.Count;
         for(int i = 0; i < columnCount; i++) {
             var column = Columns[i];
+            // Each column learns its field's type and whether the source lets it be written.
+            column.FieldType = data.DataColumns[column.FieldName]?.Type;
+            column.FieldIsReadOnly = data.DataColumns[column.FieldName]?.ReadOnly ?? false;
             // The separator flag is cleared on every column, hidden ones included, so only the two
             // boundary columns chosen below end up with it.
             column.HasFixedSeparator = false;

@@ -39,7 +39,7 @@ public static class Screen
     }
 
     /// <summary>A grid as its renderer reads it: captions, rows (group rows with caption and summaries), totals.</summary>
-    static void PrintGrid(DevExpress.Maui.DataGrid.DataGridView grid, TextWriter output, string indent)
+    public static void PrintGrid(DevExpress.Maui.DataGrid.DataGridView grid, TextWriter output, string indent)
     {
         var provider = (DevExpress.Maui.DataGrid.Internal.IGridDataProvider)grid;
         var columns = grid.VisibleColumns;
