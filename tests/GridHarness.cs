@@ -15,6 +15,7 @@ public class Produce : INotifyPropertyChanged
     public int Count { get; set; }
     public DateTime Picked { get; set; }
     public bool Organic { get; set; }
+    public TimeSpan Ready { get; set; } = new(14, 5, 0);
     public event PropertyChangedEventHandler PropertyChanged;
     void Changed([CallerMemberName] string property = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(property));
 

@@ -21,17 +21,17 @@ public class GridTests
         var template = new DataTemplate(() => new Label());
         var grid = Grids.Create(Produce.Basket(), new TextColumn { FieldName = "Name", Caption = "Товар" }, new NumberColumn { FieldName = "Price", DisplayFormat = "N3" },
             new DateColumn { FieldName = "Picked", DisplayFormat = "yyyy-MM-dd" }, new CheckBoxColumn { FieldName = "Organic" },
-            new ComboBoxColumn { FieldName = "Kind", ItemsSource = new[] { "Fruit", "Vegetable" } }, new TemplateColumn { FieldName = "Count", DisplayTemplate = template });
+            new ComboBoxColumn { FieldName = "Kind", ItemsSource = new[] { "Fruit", "Vegetable" } }, new TemplateColumn { FieldName = "Count", DisplayTemplate = template }, new TimeColumn { FieldName = "Ready", TimeFormatMode = DevExpress.Maui.Editors.TimeFormatMode.HourFormat24 });
         var text = grid.Text();
-        Assert.StartsWith("| Товар | Price | Picked | Organic | Kind | Count |\n| Apple | 1.500 | 2026-12-01 | True | Fruit | 10 |", text);
-        Assert.Contains("| Daikon | 2.000 | 2026-10-02 | False | Vegetable | 5 |", text);
+        Assert.StartsWith("| Товар | Price | Picked | Organic | Kind | Count | Ready |\n| Apple | 1.500 | 2026-12-01 | True | Fruit | 10 | 14:05 |", text);
+        Assert.Contains("| Daikon | 2.000 | 2026-10-02 | False | Vegetable | 5 | 14:05 |", text);
     }
 
     [Fact]
     public void ColumnsAreGeneratedFromTheItemTypeWhenNoneAreGiven()
     {
         var grid = Grids.Create(Produce.Basket());
-        Assert.Equal(new[] { typeof(TextColumn), typeof(TextColumn), typeof(NumberColumn), typeof(NumberColumn), typeof(DateColumn), typeof(CheckBoxColumn) },
+        Assert.Equal(new[] { typeof(TextColumn), typeof(TextColumn), typeof(NumberColumn), typeof(NumberColumn), typeof(DateColumn), typeof(CheckBoxColumn), typeof(TimeColumn) },
             grid.Columns.Select(c => c.GetType()));
         Assert.StartsWith("| Name | Kind | Price | Count | Picked | Organic |", grid.Text());
     }
