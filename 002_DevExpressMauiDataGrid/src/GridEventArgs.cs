@@ -73,40 +73,40 @@ namespace DevExpress.Maui.DataGrid {
         public string FieldName => Column?.FieldName;
     }
 
-    public class CustomSortEventArgs : ColumnEventArgs {
-        public CustomSortEventArgs(GridColumn column) : base(column) { }
+    /// <summary>Two rows' values of a column, which a handler compares.</summary>
+    public abstract class CompareRowsEventArgs : ColumnEventArgs {
+        protected CompareRowsEventArgs(GridColumn column) : base(column) { }
         public int SourceIndex1 { get; private set; }
         public int SourceIndex2 { get; private set; }
         public object Value1 { get; private set; }
         public object Value2 { get; private set; }
-        /// <summary>Less than, equal to or more than zero; null leaves the comparison to the grid.</summary>
-        public int? Result { get; set; }
-        internal void Set(int sourceIndex1, int sourceIndex2, object value1, object value2) {
+        internal virtual void Set(int sourceIndex1, int sourceIndex2, object value1, object value2) {
             SourceIndex1 = sourceIndex1;
             SourceIndex2 = sourceIndex2;
             Value1 = value1;
             Value2 = value2;
-            Result = null;
         }
         internal void Clear() => Set(-1, -1, null, null);
     }
 
-    public class CustomGroupEventArgs : ColumnEventArgs {
+    public class CustomSortEventArgs : CompareRowsEventArgs {
+        public CustomSortEventArgs(GridColumn column) : base(column) { }
+        /// <summary>Less than, equal to or more than zero; null leaves the comparison to the grid.</summary>
+        public int? Result { get; set; }
+        internal override void Set(int sourceIndex1, int sourceIndex2, object value1, object value2) {
+            base.Set(sourceIndex1, sourceIndex2, value1, value2);
+            Result = null;
+        }
+    }
+
+    public class CustomGroupEventArgs : CompareRowsEventArgs {
         public CustomGroupEventArgs(GridColumn column) : base(column) { }
-        public int SourceIndex1 { get; private set; }
-        public int SourceIndex2 { get; private set; }
-        public object Value1 { get; private set; }
-        public object Value2 { get; private set; }
         /// <summary>Whether the two rows fall into one group; null leaves it to the grid.</summary>
         public bool? GroupsEqual { get; set; }
-        internal void Set(int sourceIndex1, int sourceIndex2, object value1, object value2) {
-            SourceIndex1 = sourceIndex1;
-            SourceIndex2 = sourceIndex2;
-            Value1 = value1;
-            Value2 = value2;
+        internal override void Set(int sourceIndex1, int sourceIndex2, object value1, object value2) {
+            base.Set(sourceIndex1, sourceIndex2, value1, value2);
             GroupsEqual = null;
         }
-        internal void Clear() => Set(-1, -1, null, null);
     }
 
     public class CustomUnboundDataEventArgs : ColumnEventArgs {
@@ -140,8 +140,9 @@ namespace DevExpress.Maui.DataGrid {
         public bool IsGetData { get; }
     }
 
-    public class CustomGroupDisplayTextEventArgs : ColumnEventArgs {
-        public CustomGroupDisplayTextEventArgs(GridColumn column) : base(column) { }
+    /// <summary>The text a cell or group row shows for a value, which a handler may change.</summary>
+    public abstract class DisplayTextEventArgs : ColumnEventArgs {
+        protected DisplayTextEventArgs(GridColumn column) : base(column) { }
         public int RowHandle { get; private set; }
         public object Value { get; private set; }
         public string DisplayText { get; set; }
@@ -153,17 +154,12 @@ namespace DevExpress.Maui.DataGrid {
         internal void Clear() => Set(DataGridView.InvalidRowHandle, null, null);
     }
 
-    public class CustomCellDisplayTextEventArgs : ColumnEventArgs {
+    public class CustomGroupDisplayTextEventArgs : DisplayTextEventArgs {
+        public CustomGroupDisplayTextEventArgs(GridColumn column) : base(column) { }
+    }
+
+    public class CustomCellDisplayTextEventArgs : DisplayTextEventArgs {
         public CustomCellDisplayTextEventArgs(GridColumn column) : base(column) { }
-        public int RowHandle { get; private set; }
-        public object Value { get; private set; }
-        public string DisplayText { get; set; }
-        internal void Set(int rowHandle, object value, string displayText) {
-            RowHandle = rowHandle;
-            Value = value;
-            DisplayText = displayText;
-        }
-        internal void Clear() => Set(DataGridView.InvalidRowHandle, null, null);
     }
 
     public class CustomizeCellDisplayTextEventArgs : EventArgs {
