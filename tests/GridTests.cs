@@ -173,10 +173,10 @@ public class GridTests
         var grid = Basket(items);
         var form = new EditFormPage(grid, items[1]);
         device.Phone.Loop.Run(() => ((NavigationPage)device.Phone.Window.Page).PushAsync(form));
-        var dataForm = (DevExpress.Maui.DataForm.DataFormView)form.Content;
-        Assert.Equal("Banana", dataForm["Name"].Value);
-        dataForm["Count"].Value = 7m;
-        dataForm["Name"].Value = "Plantain";
+        var fields = ((DevExpress.Maui.DataForm.DataFormView)form.Content).Items.ToDictionary(i => i.FieldName);
+        Assert.Equal("Banana", fields["Name"].Value);
+        fields["Count"].Value = 7m;
+        fields["Name"].Value = "Plantain";
         device.Run("tap ToolbarSaveItem");
         Assert.Equal((7, "Plantain"), (items[1].Count, items[1].Name));
         Assert.IsNotType<EditFormPage>(device.Phone.Top);

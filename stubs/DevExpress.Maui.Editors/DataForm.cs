@@ -61,14 +61,6 @@ public class DataFormDateItem : DataFormItem
     public event EventHandler<CustomSelectableCellAppearanceEventArgs> PickerCustomMonthCellAppearance;
     public event EventHandler<CustomSelectableCellAppearanceEventArgs> PickerCustomYearCellAppearance;
     public event EventHandler<DisableDateEventArgs> PickerDisableDate;
-
-    /// <summary>Whether the item's picker would offer this day.</summary>
-    public bool IsDateEnabled(DateTime day)
-    {
-        var args = new DisableDateEventArgs(day);
-        PickerDisableDate?.Invoke(this, args);
-        return !args.IsDisabled;
-    }
 }
 
 /// <summary>An item with an editor of the caller's own; its value is EditorValue.</summary>
@@ -116,8 +108,6 @@ public class DataFormView : ContentView
     public Dictionary<string, string> Errors { get; } = new();
     public event EventHandler<DataFormPropertyValidationEventArgs> ValidateProperty;
     public event EventHandler<DataFormValidationEventArgs> ValidateForm;
-
-    public DataFormItem this[string fieldName] => Items.FirstOrDefault(i => i.FieldName == fieldName);
 
     void Load()
     {

@@ -135,14 +135,6 @@ public class DateEdit : EditBase
     public event EventHandler<CustomSelectableCellAppearanceEventArgs> PickerCustomMonthCellAppearance;
     public event EventHandler<CustomSelectableCellAppearanceEventArgs> PickerCustomYearCellAppearance;
     public event EventHandler<DisableDateEventArgs> PickerDisableDate;
-
-    /// <summary>Whether the picker would offer this day: DisableDate handlers may refuse it.</summary>
-    public bool IsDateEnabled(DateTime day)
-    {
-        var args = new DisableDateEventArgs(day);
-        PickerDisableDate?.Invoke(this, args);
-        return !args.IsDisabled && day >= MinDate && day <= MaxDate;
-    }
 }
 
 public class TimeEdit : EditBase
