@@ -193,9 +193,12 @@ public class CoreTests
     [Fact]
     public void UseDevExpressRegistersItsInitializerOnce()
     {
+        var previous = Localizer.StringLoader;
         var builder = MauiApp.CreateBuilder();
         builder.UseDevExpress().UseDevExpress(useLocalization: true);
         Assert.Single(builder.Services, d => d.ServiceType == typeof(IMauiInitializeService) && d.ImplementationType?.Name == "Initializer");
         Assert.IsType<ResourceStringLoader>(Localizer.StringLoader);
+        // The loader is process-wide: other tests' grids run without an app's resources.
+        Localizer.StringLoader = previous;
     }
 }
