@@ -42,7 +42,6 @@ public class GridTests
         var items = new ObservableCollection<Produce>(Produce.Basket());
         var grid = Basket(items);
         grid.AllowLiveDataShaping = true;
-        grid.TotalSummaryVisibility = VisibilityState.Visible;
         grid.TotalSummaries.Add(Summary("Price", SummaryItemType.Sum, "N2"));
         grid.SortBy("Price");
         items.Add(new Produce { Name = "Eggplant", Kind = "Vegetable", Price = 3m });
@@ -57,7 +56,7 @@ public class GridTests
     public void TotalSummariesOfEachKindWithTheirFormats()
     {
         var grid = Basket();
-        grid.TotalSummaryVisibility = VisibilityState.Visible;
+        grid.TotalSummaryVisibility = VisibilityState.Collapsed;
         grid.CustomSummary += (s, e) =>
         {
             if (e.SummaryProcess == CustomSummaryProcess.Start) e.TotalValue = 0m;
@@ -66,6 +65,8 @@ public class GridTests
         foreach (var summary in new[] { Summary("Price", SummaryItemType.Sum), Summary("Price", SummaryItemType.Min), Summary("Price", SummaryItemType.Max),
             Summary("Price", SummaryItemType.Average, "Среднее {0:N2}"), Summary("Count", SummaryItemType.Count), Summary("Count", SummaryItemType.Custom, "N1") })
             grid.TotalSummaries.Add(summary);
+        Assert.DoesNotContain("totals", grid.Text());
+        grid.TotalSummaryVisibility = VisibilityState.Visible;
         Assert.EndsWith("totals:  |  | SUM=4.800; MIN=0.500; MAX=2.000; Среднее 1.20 | COUNT=4; 59.0\n", grid.Text());
         Assert.Equal(59m, grid.GetTotalSummaryValue(grid.TotalSummaries[5]));
     }

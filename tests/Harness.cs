@@ -90,10 +90,10 @@ public sealed class Device
     public string Screen => Run("screen");
 
     /// <summary>A device set up against the server: address, venue, location saved, then signed in.</summary>
-    public static Device SignedIn(BackOffice server, string password = "1111", string location = "Зал")
+    public static Device SignedIn(BackOffice server, string password = "1111", string location = "Зал", string venue = "Клуб на Лесной")
     {
         var device = new Device();
-        device.Run($"type tbIP {server.Address}", "tap BtnTestConnect", "pick pickerObjectSettings Клуб на Лесной",
+        device.Run($"type tbIP {server.Address}", "tap BtnTestConnect", $"pick pickerObjectSettings {venue}",
             $"pick pickerLocationSettings {location}", "tap ButtonSaveSettings", $"type tbPassword {password}", "tap btnApplyPassword");
         return device;
     }

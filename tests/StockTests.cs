@@ -26,29 +26,26 @@ public sealed class StockTests : IDisposable
     }
 
     [Fact]
-    public void CountingStoresTheReferenceDataAndOpensTheNextDocument()
+    public void CountingAddsGoodsByBarcodeStoresTheRowsAndNumbersPerVenue()
     {
-        var device = Device.SignedIn(server);
+        var device = Device.SignedIn(server, location: "Все", venue: "Клуб на Речной");
         Store.DeleteAll<Operations>();
         Store.Insert(Row(5, 1, 1, 1));
+        Store.Insert(new Operations { DocNumber = 2, OperType = 4, ObjectID = 2, GoodID = 1 });
         Store.InsertOrReplace(new UsersItems { ID = 99, DisplayName = "уволен" });
-        var screen = device.Run("tap Пересчёт товара", "screen");
-        Assert.Contains("page RevisionPage", screen);
-        Assert.Equal(6, typeof(RevisionPage).GetField("DocNumber", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(device.Phone.Top));
+        device.Run("tap Пересчёт товара");
         Assert.Equal("Игорь (кассир)", App.Database.GetUser(2).DisplayName);
         Assert.Null(App.Database.GetUser(99));
         Assert.Equal(3, Store.Table<TablesItems>().Count());
-        Assert.Equal(2, Store.Table<ObjectItems>().Count());
-    }
-
-    [Fact]
-    public void StockGridShowsTheRowsAndBothQuantitySums()
-    {
-        var device = Device.SignedIn(server);
-        var screen = Open(device, new RevisionPage(new ObservableCollection<Operations> { Row(3, 7, 2, 1.5m), Row(3, 8, 4, 4) }));
-        Assert.Contains("| 7. Товар 7 | 2 | 1.5 |", screen);
-        Assert.Contains("| 8. Товар 8 | 4 | 4 |", screen);
-        Assert.Contains("totals:  | 6.000 | 5.500", screen);
+        var entered = device.Run("type tbBarcode 4600000000011", "enter tbBarcode", "type tbBarcode 4600000000011", "enter tbBarcode",
+            "type tbBarcode 4600000000028", "enter tbBarcode", "type tbBarcode 123", "enter tbBarcode", "screen");
+        Assert.Contains("alert \"Ой\": Товар со штрихкодом 123 не найден", entered);
+        Assert.Contains("DataGridView dgvOperations: 2 rows", entered);
+        Assert.Contains("| 101. Чай чёрный | 12 | 2 |", entered);
+        Assert.Contains("| 102. Вода 0,5 л | 30 | 1 |", entered);
+        Assert.Contains("totals:  | 42.000 | 3.000", entered);
+        Assert.Equal(new[] { "1:2:90", "2:1:50" }, Store.Table<Operations>().Where(o => o.ObjectID == 2 && o.DocNumber == 3).ToList()
+            .Select(o => $"{o.GoodID}:{o.CurrentQuantity}:{o.PriceOut}"));
     }
 
     [Fact]
@@ -73,14 +70,17 @@ public sealed class StockTests : IDisposable
     }
 
     [Fact]
-    public void GoodsLookupShowsTheGoodsGridsAndTogglesThePrices()
+    public void GoodsLookupShowsTheFoundGoodAndAlertsAnUnknownBarcode()
     {
         var device = Device.SignedIn(server);
-        var screen = device.Run("tap Поиск товара", "screen");
-        Assert.Contains("DataGridView dgvQuantity: 0 rows", screen);
+        var screen = device.Run("tap Поиск товара", "type tbBarcode 4600000000011", "enter tbBarcode", "screen");
+        Assert.Contains("Entry tbBarcode: \n  Label -: Чай чёрный\n  Label -: Код\n  Label -: 101\n  Label -: Штрихкод\n  Label -: 4600000000011", screen);
+        Assert.Contains("| Клуб на Речной | 7.000 |", screen);
         Assert.DoesNotContain("dgvPrices", screen);
-        Assert.Contains("| Ценовая группа | Цена |", device.Run("tap Цены", "screen"));
+        Assert.Contains($"| Клубная | {75m:C2} |", device.Run("tap Цены", "screen"));
         Assert.DoesNotContain("PopupQuantities", device.Run("tap Цены", "screen"));
-        Assert.Contains("Entry tbBarcode: \n", device.Run("type tbBarcode 4600000000011", "enter tbBarcode", "screen"));
+        screen = device.Run("type tbBarcode 999", "enter tbBarcode", "screen");
+        Assert.Contains("alert \"Ой\": Товар со штрихкодом 999 не найден", screen);
+        Assert.Contains("Label -: Чай чёрный", screen);
     }
 }

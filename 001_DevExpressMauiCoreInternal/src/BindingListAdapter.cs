@@ -51,7 +51,7 @@ namespace DevExpress.Maui.Core.Internal {
         public void RemoveSort() { }
     }
 
-    public class BindingListAdapter : BindingListAdapterBase {
+    public class BindingListAdapter : BindingListAdapterBase, ITypedList {
         readonly ItemPropertyNotificationMode mode;
         readonly List<INotifyPropertyChanged> watched = new();
 
@@ -63,6 +63,15 @@ namespace DevExpress.Maui.Core.Internal {
         }
 
         public object OriginalDataSource { get; set; }
+
+        /// <summary>The properties of the source's item type, so an empty typed source still has its columns.</summary>
+        public virtual PropertyDescriptorCollection GetItemProperties(PropertyDescriptor[] listAccessors) {
+            var type = source.GetType().GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>))?.GetGenericArguments()[0];
+            if((type == null || type == typeof(object)) && source.Count > 0) type = source[0]?.GetType();
+            return type == null ? new PropertyDescriptorCollection(null) : TypeDescriptor.GetProperties(type);
+        }
+
+        public string GetListName(PropertyDescriptor[] listAccessors) => string.Empty;
 
         public static BindingListAdapter CreateFromList(IList list, ItemPropertyNotificationMode itemPropertyNotificationMode = default) =>
             new(list, itemPropertyNotificationMode);
@@ -95,16 +104,14 @@ namespace DevExpress.Maui.Core.Internal {
     }
 
     /// <summary>A list of dictionaries whose keys (taken from the first item) are the item properties.</summary>
-    public class DictionaryListAdapter : BindingListAdapter, ITypedList {
+    public class DictionaryListAdapter : BindingListAdapter {
         public DictionaryListAdapter(IList source, ItemPropertyNotificationMode itemPropertyNotificationMode = default) : base(source, itemPropertyNotificationMode) { }
 
-        public PropertyDescriptorCollection GetItemProperties(PropertyDescriptor[] listAccessors) {
+        public override PropertyDescriptorCollection GetItemProperties(PropertyDescriptor[] listAccessors) {
             var first = source.Count > 0 ? source[0] as IDictionary : null;
             var keys = first?.Keys.Cast<object>().Select(k => k.ToString()) ?? Enumerable.Empty<string>();
             return new PropertyDescriptorCollection(keys.Select(k => (PropertyDescriptor)new KeyDescriptor(k, first[k]?.GetType() ?? typeof(object))).ToArray());
         }
-
-        public string GetListName(PropertyDescriptor[] listAccessors) => string.Empty;
 
         sealed class KeyDescriptor : PropertyDescriptor {
             readonly Type type;

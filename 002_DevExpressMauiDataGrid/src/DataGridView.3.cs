@@ -155,7 +155,7 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
     public static readonly BindableProperty IndicatorColorProperty = BindingUtils.Instance.CreateBindableProperty((DataGridView o) => o.IndicatorColor, DXColor.Default, BindingMode.OneWay, null, (x, ov, nv) => ((DataGridView)x).OnAppearancePropertyChanged(), null);
     public static readonly BindableProperty RowDragPreviewShadowColorProperty = BindingUtils.Instance.CreateBindableProperty((DataGridView o) => o.RowDragPreviewShadowColor, DXColor.Default, BindingMode.OneWay, null, (x, ov, nv) => ((DataGridView)x).OnAppearancePropertyChanged(), null);
     public static readonly BindableProperty TotalSummaryHeightProperty = BindingUtils.Instance.CreateBindableProperty((DataGridView o) => o.TotalSummaryHeight, -1.0, BindingMode.OneWay, null, (x, ov, nv) => ((DataGridView)x).UpdateTotalSummaryPanel(), null);
-    public static readonly BindableProperty TotalSummaryVisibilityProperty = BindingUtils.Instance.CreateBindableProperty((DataGridView o) => o.TotalSummaryVisibility, VisibilityState.Collapsed, BindingMode.OneWay, null, (x, ov, nv) => ((DataGridView)x).UpdateTotalSummaryPanel(), null);
+    public static readonly BindableProperty TotalSummaryVisibilityProperty = BindingUtils.Instance.CreateBindableProperty((DataGridView o) => o.TotalSummaryVisibility, VisibilityState.Default, BindingMode.OneWay, null, (x, ov, nv) => { ((DataGridView)x).UpdateTotalSummaries(false); ((DataGridView)x).UpdateTotalSummaryPanel(); }, null);
     /// <summary>
     /// GridView may not exist yet when this is set, for example before a handler is attached, so
     /// the null-conditional call turns an early change into a no-op. Templates set that early are

@@ -143,8 +143,8 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
 		GridView?.UpdateTotalSummaryPanel();
 	}
 	void UpdateTotalSummaries(bool updatePanel) {
-		// A collapsed panel shows nothing, so recalculation is skipped; with Visible the panel is
-		// already shown and only Default depends on the summary count.
+		// A collapsed panel shows nothing, so recalculation is skipped until the panel is shown again;
+		// with Visible the panel is already shown and only Default depends on the summary count.
 		if(TotalSummaryVisibility == VisibilityState.Collapsed) return;
 		data.ResetTotalSummaries();
 		if(updatePanel && TotalSummaryVisibility == VisibilityState.Default) GridView?.UpdateTotalSummaryPanel();

@@ -1,5 +1,5 @@
 // Stand-in for the venue's back-office server that the app talks to over HTTP. It serves the
-// venues, users, tables, goods barcodes and guests' card accounts of backoffice.json (read once at
+// venues, users, tables, goods with their barcodes and guests' card accounts of backoffice.json (read once at
 // start, then kept in memory), signs users in by password, applies charges to the card balances
 // and keeps the documents it is sent, printing a line for each change it makes.
 // Start: dotnet run --project stubs/BackOffice -- --urls http://127.0.0.1:5002 [--data other.json]
@@ -19,6 +19,10 @@ app.MapGet("/api/objects", () => data.Objects);
 app.MapGet("/api/users", () => data.Users);
 app.MapGet("/api/tables", () => data.Tables);
 app.MapGet("/api/allbarcodes", () => data.Barcodes);
+
+app.MapGet("/api/goods/{barcode}", (string barcode) =>
+    data.Barcodes.FirstOrDefault(b => b.Barcode == barcode) is { } known && data.Goods.FirstOrDefault(g => g.ID == known.GoodID) is { } good
+        ? Results.Ok(good) : Results.NotFound());
 
 app.MapPost("/api/users", (User request) =>
     data.Users.FirstOrDefault(u => u.Password == request.Password) is { } user ? Results.Ok(user) : Results.NotFound());
@@ -71,6 +75,7 @@ class Data
     public List<Table> Tables { get; set; } = new();
     public List<Partner> Partners { get; set; } = new();
     public List<GoodBarcode> Barcodes { get; set; } = new();
+    public List<Good> Goods { get; set; } = new();
     public List<OperationRow> Operations { get; set; } = new();
 }
 
@@ -78,6 +83,10 @@ record Venue(int ID, string DisplayName, int PriceGroupId);
 record User(int ID, string DisplayName, int RoleID, string Password);
 record Table(int ID, string DisplayName, string Location, decimal Price);
 record GoodBarcode(int ID, int GoodID, string Barcode);
+record Good(int ID, string DisplayName, string Code, string Barcode, string MeasureMain, decimal RealQuantity, decimal PriceIn, decimal PriceOut,
+    List<GoodQuantity> QuantitiesItem, List<GoodPrice> PricesItem);
+record GoodQuantity(string ObjectName, decimal Quantity);
+record GoodPrice(string PriceGroupName, decimal Price);
 
 class Partner
 {

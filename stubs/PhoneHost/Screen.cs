@@ -38,7 +38,7 @@ public static class Screen
         }
     }
 
-    /// <summary>A grid as its renderer reads it: captions, rows (group rows with caption and summaries), totals.</summary>
+    /// <summary>A grid as its renderer reads it: captions, rows (group rows with caption and summaries), totals where its panel shows.</summary>
     public static void PrintGrid(DevExpress.Maui.DataGrid.DataGridView grid, TextWriter output, string indent)
     {
         var provider = (DevExpress.Maui.DataGrid.Internal.IGridDataProvider)grid;
@@ -55,7 +55,7 @@ public static class Screen
                 output.WriteLine($"{indent}| {string.Join(" | ", columns.Select(c => provider.GetCellDisplayText(c.FieldName, i)))} |");
         }
         var totals = columns.Select((c, i) => string.Join("; ", provider.GetTotalSummary(i))).ToList();
-        if (totals.Any(t => t.Length > 0))
+        if (grid.IsTotalSummaryVisible && totals.Any(t => t.Length > 0))
             output.WriteLine($"{indent}totals: {string.Join(" | ", totals)}");
     }
 

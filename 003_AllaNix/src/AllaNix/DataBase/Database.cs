@@ -41,6 +41,17 @@ namespace AllaNix.DataBase
         public int GetMaxDocNumber(int operType, int objectId) =>
             connection.ExecuteScalar<int>("SELECT IFNULL(MAX(DocNumber), 0) FROM Operations WHERE OperType = ? AND ObjectID = ?", operType, objectId);
 
+        /// <summary>
+        /// A new row (ID 0) is inserted and takes its own ID; a stored one is updated.
+        /// </summary>
+        public void SaveOperation(Operations operation)
+        {
+            if (operation.ID == 0)
+                connection.Insert(operation);
+            else
+                connection.Update(operation);
+        }
+
         public void DeleteItemOperations(int docNumber, int objectId, int operType) =>
             connection.Execute("DELETE FROM Operations WHERE DocNumber = ? AND ObjectID = ? AND OperType = ?", docNumber, objectId, operType);
     }

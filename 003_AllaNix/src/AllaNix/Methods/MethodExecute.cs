@@ -98,6 +98,14 @@ namespace AllaNix.Methods
 			return JsonConvert.DeserializeObject<ItemsData.Partner>(result);
 		}
 
+		public static async Task<ItemsData.GoodsItems> GetGood(string barcode)
+		{
+			string result = await RefreshDataAsync("/api/goods/" + barcode);
+			if (string.IsNullOrWhiteSpace(result)) return null;
+
+			return JsonConvert.DeserializeObject<ItemsData.GoodsItems>(result);
+		}
+
         /// <summary>
         /// True only when the check endpoint answers 200; any exception counts as no connection.
         /// </summary>

@@ -1,5 +1,6 @@
 using DevExpress.Maui.Controls;
 using AllaNix.ItemsData;
+using AllaNix.Methods;
 
 namespace AllaNix.Views;
 
@@ -11,10 +12,16 @@ public partial class GoodSearchPage : ContentPage
         BindingContext = new GoodsItems();
     }
 
-    private void tbBarcode_Completed(object sender, EventArgs e)
+    private async void tbBarcode_Completed(object sender, EventArgs e)
     {
+        var barcode = tbBarcode.Text;
         // Clearing on Completed leaves the entry empty for the next scan or typed barcode.
         tbBarcode.Text = string.Empty;
+        var good = await MethodExecute.GetGood(barcode);
+        if (good == null)
+            await DisplayAlert("Ой", $"Товар со штрихкодом {barcode} не найден", "OK");
+        else
+            BindingContext = good;
     }
 
     private void Button_Clicked(object sender, EventArgs e)

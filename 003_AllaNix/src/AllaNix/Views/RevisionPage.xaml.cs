@@ -8,11 +8,6 @@ namespace AllaNix.Views
     {
         private ObservableCollection<Operations> Operations { get; set; }
         /// <summary>
-        /// The venue for numbering is fixed at 1 here, while deleting and sending use
-        /// Settings.CurrentObject.ID.
-        /// </summary>
-        private int ObjectID = 1;
-        /// <summary>
         /// Operation type 4 is the stock count; it is used for numbering, deleting and sending.
         /// </summary>
         private int OperType = 4; 
@@ -29,7 +24,7 @@ namespace AllaNix.Views
                 this.Operations = new ObservableCollection<Operations>();
                 // A new document takes the next number after the highest stored for this operation
                 // type and venue; the first document gets 1 when the stored maximum is 0.
-                DocNumber = App.Database.GetMaxDocNumber(OperType, ObjectID) + 1;
+                DocNumber = App.Database.GetMaxDocNumber(OperType, Settings.CurrentObject.ID) + 1;
             }
             else
             {
@@ -54,6 +49,8 @@ namespace AllaNix.Views
 
         private void tbBarcode_Completed(object sender, EventArgs e)
         {
+            AddGood(new Items { item = tbBarcode.Text });
+            tbBarcode.Text = string.Empty;
         }
         async void OnItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
@@ -77,8 +74,34 @@ namespace AllaNix.Views
         {
             await Navigation.PushModalAsync(new CameraPage(null));
         }
-        protected internal void AddGood(Items items)
+        protected internal async void AddGood(Items items)
         {
+            var good = await MethodExecute.GetGood(items.item);
+            if (good == null)
+            {
+                await DisplayAlert("Ой", $"Товар со штрихкодом {items.item} не найден", "OK");
+                return;
+            }
+
+            var operation = Operations.FirstOrDefault(x => x.GoodID == good.ID);
+            if (operation == null)
+            {
+                operation = new Operations
+                {
+                    DocNumber = DocNumber, OperType = OperType, ObjectID = Settings.CurrentObject.ID, GoodID = good.ID, Code = good.Code,
+                    DisplayName = good.DisplayName, RealQuantity = good.RealQuantity, CurrentQuantity = good.CurrentQuantity,
+                    PriceIn = good.PriceIn, PriceOut = good.PriceOut
+                };
+                Operations.Add(operation);
+            }
+            else
+            {
+                operation.CurrentQuantity += good.CurrentQuantity;
+                // Rows raise no change of their own, so the grid reads the new figure and total again.
+                dgvOperations.RefreshData();
+            }
+
+            App.Database.SaveOperation(operation);
         }
 
         private async void btnSaveOperation_Clicked(object sender, EventArgs e)
