@@ -204,7 +204,7 @@ namespace DevExpress.Maui.Core.Internal {
 
 namespace DevExpress.Maui.Core {
     public enum DataFilterMode { Default, Value, DisplayText, Display, Excel, MultiSelect }
-    public enum DataFilterCondition { Default, Equals, Contains, StartsWith, EndsWith, Like }
+    public enum DataFilterCondition { Default, Equals, Contains, StartsWith, Like }
     public enum IconVisibility { Auto, Always, Never }
     [Obsolete("Use DataFilterCondition instead.")]
     public enum FilterMode { Contains, StartsWith }

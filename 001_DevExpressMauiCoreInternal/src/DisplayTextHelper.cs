@@ -37,19 +37,20 @@ namespace DevExpress.Maui.Core.Internal {
         }
         /// <summary>
         /// A total summary as its cell shows it: the value in the summary's own display format, or
-        /// "SUM=12.50" (the kind, then the value in the column's format; a count unformatted).
+        /// the caller's format with the kind's caption as {0}, the column caption as {1} and the value
+        /// in the column's format as {2} (a count unformatted), e.g. "SUM=12.50".
         /// </summary>
-        public string GetTotalSummaryString(string columnDisplayFormat, DataSummary summary, object value) {
+        public string GetTotalSummaryString(string columnDisplayFormat, DataSummary summary, object value, string totalFormat, string summaryCaption, string columnCaption) {
             if(!string.IsNullOrEmpty(summary.DisplayFormat))
                 return GetDisplayText(summary.DisplayFormat, value);
-            string text = GetDisplayText(summary.Type == DataSummaryType.Count ? null : columnDisplayFormat, value);
-            return $"{GetSummaryCaption(summary.Type)}={text}";
+            return FormatSummary(totalFormat, summaryCaption, columnCaption, summary.Type == DataSummaryType.Count ? null : columnDisplayFormat, value);
         }
         /// <summary>
         /// A group summary as its group row shows it: the value in the summary's display format
-        /// (which may name the column as {1}), "COUNT=3" for a count, else "Price: SUM=12.50".
+        /// (which may name the column as {1}), else the caller's format as for a total summary,
+        /// e.g. "COUNT=3" or "Price: SUM=12.50".
         /// </summary>
-        public string GetGroupSummaryString(string columnDisplayFormat, string summaryDisplayFormat, string fieldName, DataSummaryType type, object value, string columnCaption) {
+        public string GetGroupSummaryString(string columnDisplayFormat, string summaryDisplayFormat, string fieldName, DataSummaryType type, object value, string columnCaption, string groupFormat, string summaryCaption) {
             if(string.IsNullOrEmpty(columnCaption))
                 columnCaption = fieldName;
             if(!string.IsNullOrEmpty(summaryDisplayFormat)) {
@@ -60,20 +61,10 @@ namespace DevExpress.Maui.Core.Internal {
                     return GetDisplayText(null, value);
                 }
             }
-            if(type == DataSummaryType.Count)
-                return $"{GetSummaryCaption(type)}={GetDisplayText(null, value)}";
-            return $"{columnCaption}: {GetSummaryCaption(type)}={GetDisplayText(columnDisplayFormat, value)}";
+            return FormatSummary(groupFormat, summaryCaption, columnCaption, type == DataSummaryType.Count ? null : columnDisplayFormat, value);
         }
-        static string GetSummaryCaption(DataSummaryType type) {
-            switch(type) {
-                case DataSummaryType.Sum: return "SUM";
-                case DataSummaryType.Min: return "MIN";
-                case DataSummaryType.Max: return "MAX";
-                case DataSummaryType.Count: return "COUNT";
-                case DataSummaryType.Average: return "AVG";
-                case DataSummaryType.Custom: return "VAL";
-                default: return string.Empty;
-            }
+        string FormatSummary(string format, string summaryCaption, string columnCaption, string valueFormat, object value) {
+            return string.Format(format, summaryCaption, columnCaption, GetDisplayText(valueFormat, value));
         }
         /// <summary>
         /// "N2" becomes "{0:N2}". "Total: {0}" is kept as is, because a "}" follows the "{0".

@@ -229,12 +229,12 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
         // A move is refused if rows are already moving, if either row is a group row, if source
         // and target are the same, or if CanDropRowCore rejects it. The areRowsMoving flag keeps a
         // second move from starting before the native animation finishes.
-        if(fromRowHandle != toRowHandle && !areRowsMoving && !IsGroupRow(fromRowHandle) && !IsGroupRow(toRowHandle) && CanDropRowCore(fromRowHandle, toRowHandle)) {
+        if(fromRowHandle != toRowHandle && !areRowsMoving && !IsGroupRow(fromRowHandle) && !IsGroupRow(toRowHandle)) {
             var fromVisibleIndex = GetRowVisibleIndex(fromRowHandle);
             var toVisibleIndex = GetRowVisibleIndex(toRowHandle);
             // A row inside a collapsed group has no visible index (-1), so it cannot be animated
             // and the move is dropped.
-            if(fromVisibleIndex == -1 || toVisibleIndex == -1) {
+            if(fromVisibleIndex == -1 || toVisibleIndex == -1 || !CanDropRowCore(fromVisibleIndex, toVisibleIndex)) {
                 return;
             }
             areRowsMoving = true;
@@ -244,7 +244,7 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
             // Without a native view (no renderer) there is nothing to animate: the data moves at once.
             Action move = () => {
                 GridView?.BeginUpdate();
-                MoveRowCore(fromVisibleIndex, toVisibleIndex);
+                MoveRowCore(fromRowHandle, toRowHandle);
                 areRowsMoving = false;
                 GridView?.EndUpdate();
                 completion?.Invoke();
@@ -338,7 +338,8 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
                 continue;
             string formatFromColumn = GetDisplayFormatByFieldName(summary.FieldName);
             string columnCaption = GetCaptionByFieldName(summary.FieldName);
-            string summaryString = DisplayTextHelper.Instance.GetGroupSummaryString(formatFromColumn, summary.DisplayFormat, summary.FieldName, summary.Type, summaryValue, columnCaption);
+            string groupFormat = GridLocalizer.GetString(summary.Type == DataSummaryType.Count ? GridStringId.GroupSummaryCountDisplayFormat : GridStringId.GroupSummaryDisplayFormat);
+            string summaryString = DisplayTextHelper.Instance.GetGroupSummaryString(formatFromColumn, summary.DisplayFormat, summary.FieldName, summary.Type, summaryValue, columnCaption, groupFormat, GetSummaryCaption(summary.Type));
             if(!string.IsNullOrEmpty(summaryString)) {
                 if(text.Length > 0)
                     text.Append("; ");
@@ -425,6 +426,7 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
     }
 
     public void ClearFilter() {
+        FilterExpression = null;
         Filter.ClearFilter();
     }
 

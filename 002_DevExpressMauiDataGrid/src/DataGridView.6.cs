@@ -156,9 +156,12 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
 		if(totalSummary == null || totalSummary.Count == 0) return result;
 		foreach(GridColumnSummary summary in totalSummary) {
 			var summaryData = summary.GetDataSummary();
-			result.Add(DisplayTextHelper.Instance.GetTotalSummaryString(column.DisplayFormat, summaryData, summaryData.GetSummaryValue()));
+			result.Add(DisplayTextHelper.Instance.GetTotalSummaryString(column.DisplayFormat, summaryData, summaryData.GetSummaryValue(), GridLocalizer.GetString(GridStringId.TotalSummaryDisplayFormat), GetSummaryCaption(summaryData.Type), column.ActualCaption));
 		}
 		return result;
+	}
+	static string GetSummaryCaption(DataSummaryType type) {
+		return GridLocalizer.GetString(Enum.Parse<GridStringId>("Caption_Summary" + type));
 	}
 	internal TotalSummaryData GetTotalSummaryModel(int columnVisibleIndex) {
 		TotalSummaryData result = new TotalSummaryData();
@@ -282,7 +285,7 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
 	bool IDataGrid.RaiseCustomRowFilter(int listSourceRow, bool fit) { return RaiseCustomRowFilter(listSourceRow, GetRowItemBySourceIndex(listSourceRow), fit); }
 	object IDataGrid.RaiseGetCustomUnboundColumnData(string fieldName, int sourceIndex, object value) { return RaiseGetCustomUnboundColumnData(fieldName, sourceIndex, value); }
 	void IDataGrid.RaiseSetCustomUnboundColumnData(string fieldName, int sourceIndex, object value) { RaiseSetCustomUnboundColumnData(fieldName, sourceIndex, value); }
-	void IDataGrid.RaiseValidationError(string ex) { RaiseValidationError(ex); }
+	void IDataGrid.RaiseValidationError(string ex) { validationErrorLocker.DoIfNotLocked(() => RaiseValidationError(ex)); }
 	void IDataGrid.OnDataColumnsChanged() { OnDataColumnsChanged(); }
 	void IDataGrid.UpdateHeaders() { UpdateHeaders(); }
 	void IDataGrid.UpdateRow(int controllerRowHandle) { UpdateRow(controllerRowHandle); }
@@ -401,11 +404,11 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
 		if(string.IsNullOrEmpty(result)) {
 			result = RaiseValidateCell(convertedValue, fieldName, rowHandle);
 			if(string.IsNullOrEmpty(result)) {
-				result = SetCellValueCore(rowHandle, fieldName, convertedValue);
+				validationErrorLocker.DoLockedAction(() => result = SetCellValueCore(rowHandle, fieldName, convertedValue));
 			}
 		}
-		// The error event is suppressed while the locker is held, but the error text is still
-		// returned to the caller.
+		// The write runs with the locker held, so the data provider does not raise its error too:
+		// one refused edit raises one event, here, and its text is returned to the caller.
 		validationErrorLocker.DoIfNotLocked(() => {
 			if(!string.IsNullOrEmpty(result)) RaiseValidationError(result);
 		});

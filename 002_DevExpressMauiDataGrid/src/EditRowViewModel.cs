@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using DevExpress.Maui.Core;
 using System.Linq;
 using DevExpress.Maui.Core.Internal;
-using DevExpress.Maui.DataGrid.Internal;
 using Microsoft.Maui.Controls;
 
 namespace DevExpress.Maui.DataGrid {

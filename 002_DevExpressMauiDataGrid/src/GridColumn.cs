@@ -353,11 +353,11 @@ namespace DevExpress.Maui.DataGrid {
         }
 
         internal event PropertyChangedEventHandler AfterPropertyChanged;
+        internal void SetValueCore(BindableProperty property, object value) => SetValue(property, value);
         /// <summary>
         /// Listeners are only notified when someone is subscribed, so no event arguments are
         /// created on an unwatched column.
         /// </summary>
-        internal void SetValueCore(BindableProperty property, object value) => SetValue(property, value);
         protected void RaiseAfterPropertyChanged(string propertyName) {
             if(AfterPropertyChanged != null) {
                 PropertyChangedEventArgs eventArgs = new PropertyChangedEventArgs(propertyName);

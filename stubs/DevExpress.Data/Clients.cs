@@ -100,29 +100,20 @@ namespace DevExpress.Data
         public object CurrentRow { get; }
     }
 
-    public class ControllerRowEventArgs : EventArgs
-    {
-        public ControllerRowEventArgs(int rowHandle, object row) { RowHandle = rowHandle; Row = row; }
-        public int RowHandle { get; }
-        public object Row { get; }
-    }
+    public class ControllerRowEventArgs : EventArgs { }
 
     public class ControllerRowExceptionEventArgs : ControllerRowEventArgs
     {
-        public ControllerRowExceptionEventArgs(int rowHandle, object row, Exception exception) : base(rowHandle, row) => Exception = exception;
+        public ControllerRowExceptionEventArgs(Exception exception) => Exception = exception;
         public Exception Exception { get; }
     }
 
     public class ControllerRowCellExceptionEventArgs : ControllerRowExceptionEventArgs
     {
-        public ControllerRowCellExceptionEventArgs(int rowHandle, object row, DataColumnInfo column, Exception exception) : base(rowHandle, row, exception) => Column = column;
-        public DataColumnInfo Column { get; }
+        public ControllerRowCellExceptionEventArgs(Exception exception) : base(exception) { }
     }
 
-    public class ValidateControllerRowEventArgs : ControllerRowEventArgs
-    {
-        public ValidateControllerRowEventArgs(int rowHandle, object row) : base(rowHandle, row) { }
-    }
+    public class ValidateControllerRowEventArgs : ControllerRowEventArgs { }
 
     public class SubstituteSortInfoEventArgs : EventArgs { }
     public class SubstituteFilterEventArgs : EventArgs { }

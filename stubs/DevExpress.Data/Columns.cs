@@ -56,12 +56,10 @@ namespace DevExpress.Data
         {
             Name = name;
             UnboundType = unboundType;
-            ReadOnly = readOnly;
             Expression = expression;
         }
         public string Name { get; }
         public UnboundColumnType UnboundType { get; }
-        public bool ReadOnly { get; }
         public string Expression { get; }
         public Type DataType => UnboundType switch
         {
@@ -85,11 +83,9 @@ namespace DevExpress.Data
         {
             ColumnInfo = columnInfo;
             SortOrder = sortOrder;
-            GroupInterval = groupInterval;
         }
         public DataColumnInfo ColumnInfo { get; }
         public ColumnSortOrder SortOrder { get; }
-        public ColumnGroupInterval GroupInterval { get; }
     }
 
     /// <summary>Sort columns; the first GroupCount of them also group the rows.</summary>

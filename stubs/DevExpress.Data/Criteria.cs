@@ -20,7 +20,7 @@ namespace DevExpress.Data.Filtering
     public enum BinaryOperatorType { Equal, NotEqual, Greater, Less, LessOrEqual, GreaterOrEqual, Like, Plus, Minus, Multiply, Divide, Modulo }
     public enum GroupOperatorType { And, Or }
     public enum UnaryOperatorType { Not, IsNull, Minus }
-    public enum FunctionOperatorType { Contains, StartsWith, EndsWith, ToDouble, ToStr, Upper, Lower, IsNullOrEmpty, Iif, Len }
+    public enum FunctionOperatorType { Contains, StartsWith, EndsWith, ToDouble, ToStr, Upper, Lower, IsNullOrEmpty, Len }
 
     public abstract class CriteriaOperator
     {
@@ -36,21 +36,12 @@ namespace DevExpress.Data.Filtering
         public static CriteriaOperator TryParse(string text)
         {
             try { return string.IsNullOrWhiteSpace(text) ? null : Parse(text); }
-            catch (Exceptions.CriteriaParserException) { return null; }
+            catch (FormatException) { return null; }
         }
 
         public static implicit operator CriteriaOperator(string value) => new OperandValue(value);
-        public static implicit operator CriteriaOperator(int value) => new OperandValue(value);
-        public static implicit operator CriteriaOperator(decimal value) => new OperandValue(value);
-        public static implicit operator CriteriaOperator(double value) => new OperandValue(value);
         public static implicit operator CriteriaOperator(DateTime value) => new OperandValue(value);
-        public static implicit operator CriteriaOperator(bool value) => new OperandValue(value);
-        public static implicit operator CriteriaOperator(long value) => new OperandValue(value);
-        public static implicit operator CriteriaOperator(float value) => new OperandValue(value);
         public static implicit operator CriteriaOperator(TimeSpan value) => new OperandValue(value);
-
-        public static bool ReferenceEqualsNull(CriteriaOperator criteria) => ReferenceEquals(criteria, null);
-        public static string ToString(CriteriaOperator criteria) => criteria?.ToString() ?? string.Empty;
 
         public override bool Equals(object obj) => obj is CriteriaOperator other && other.GetType() == GetType() && other.ToString() == ToString();
         public override int GetHashCode() => ToString().GetHashCode();

@@ -2,8 +2,8 @@
 namespace DevExpress.Data
 {
     public enum ColumnSortOrder { None, Ascending, Descending }
-    public enum SummaryItemType { Sum, Min, Max, Count, Average, Custom, None }
-    public enum UnboundColumnType { Bound, Integer, Decimal, DateTime, String, Boolean, Object, NoBound }
+    public enum SummaryItemType { Sum, Min, Max, Count, Average, Custom }
+    public enum UnboundColumnType { Bound, Integer, Decimal, DateTime, String, Boolean, Object, NoBound = Bound }
     public enum CustomSummaryProcess { Start, Calculate, Finalize }
 }
 
@@ -21,5 +21,5 @@ namespace DevExpress.Data.Helpers
 namespace DevExpress.Data.Mask
 {
     /// <summary>The kinds of input mask an editor can apply.</summary>
-    public enum MaskType { None, Simple, Numeric, DateTime, RegEx }
+    public enum MaskType { None, Numeric }
 }

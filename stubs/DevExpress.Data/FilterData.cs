@@ -105,9 +105,10 @@ namespace DevExpress.Utils.Helpers
 {
     public static class NativeField
     {
-        /// <summary>The first instance field of the type with one of the names, public or not; null when none.</summary>
+        /// <summary>The first instance field of the type with one of the names (or an auto-property's backing field of that name), public or not; null when none.</summary>
         public static System.Reflection.FieldInfo Ensure(Type type, params string[] names) =>
-            type == null ? null : names.Select(n => type.GetField(n, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)).FirstOrDefault(f => f != null);
+            type == null ? null : names.SelectMany(n => new[] { n, $"<{n}>k__BackingField" })
+                .Select(n => type.GetField(n, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)).FirstOrDefault(f => f != null);
     }
 }
 

@@ -23,7 +23,6 @@ namespace DevExpress.Data
         readonly Dictionary<int, Hashtable> groupSummaries = new();
         CriteriaOperator filterCriteria;
         int updateCount;
-        bool refreshPending;
         int currentRow = InvalidRow;
         object currentObject;
 
@@ -135,7 +134,7 @@ namespace DevExpress.Data
 
         public void EndUpdate()
         {
-            if (updateCount > 0 && --updateCount == 0 && refreshPending)
+            if (updateCount > 0 && --updateCount == 0)
                 RefreshData();
         }
 
@@ -143,8 +142,7 @@ namespace DevExpress.Data
 
         public void RefreshData()
         {
-            if (updateCount > 0) { refreshPending = true; return; }
-            refreshPending = false;
+            if (updateCount > 0) return;
             var kept = KeepFocusedRowOnUpdate ? currentObject : null;
             Filter();
             SortClient?.BeforeSorting();
@@ -252,10 +250,10 @@ namespace DevExpress.Data
             catch (Exception e)
             {
                 var error = e is System.Reflection.TargetInvocationException { InnerException: { } inner } ? inner : e;
-                ValidationClient?.OnPostCellException(new ControllerRowCellExceptionEventArgs(rowHandle, list[source], column, error));
+                ValidationClient?.OnPostCellException(new ControllerRowCellExceptionEventArgs(error));
                 return;
             }
-            if (list is not IBindingList) RefreshData();
+            RefreshData();
             VisualClient?.UpdateRow(rowHandle);
         }
 
@@ -277,7 +275,7 @@ namespace DevExpress.Data
         {
             var row = GetRow(CurrentControllerRow);
             (row as IEditableObject)?.EndEdit();
-            if (row != null) ValidationClient?.OnCurrentRowUpdated(new ControllerRowEventArgs(CurrentControllerRow, row));
+            if (row != null) ValidationClient?.OnCurrentRowUpdated(new ControllerRowEventArgs());
         }
 
         public void DeleteRow(int rowHandle)
@@ -323,7 +321,7 @@ namespace DevExpress.Data
             var sorters = SortInfo.Select((info, level) => (info, cell: level < SortInfo.GroupCount
                 ? SortClient?.GetSortGroupCellMethodInfo(info.ColumnInfo, typeof(object)) ?? SortClient?.GetSortCellMethodInfo(info.ColumnInfo, typeof(object), info.SortOrder)
                 : SortClient?.GetSortCellMethodInfo(info.ColumnInfo, typeof(object), info.SortOrder))).ToList();
-            var keys = rows.ToDictionary(r => r, r => sorters.Select(s => SortValue(r, s.info.ColumnInfo)).ToArray());
+            var keys = rows.ToDictionary(r => r, r => sorters.Select(s => GetListSourceRowValue(r, s.info.ColumnInfo)).ToArray());
             int Compare(int a, int b)
             {
                 for (var i = 0; i < sorters.Count; i++)
@@ -336,12 +334,6 @@ namespace DevExpress.Data
             rows.Sort(Compare);
         }
 
-        object SortValue(int listSourceRow, DataColumnInfo column)
-        {
-            var value = GetListSourceRowValue(listSourceRow, column);
-            return SortClient != null && SortClient.RequireDisplayText(column) ? SortClient.GetDisplayText(listSourceRow, column, value, column.Name) : value;
-        }
-
         public static int CompareValues(object a, object b)
         {
             if (a == null || a is DBNull) return b == null || b is DBNull ? 0 : -1;
@@ -349,7 +341,7 @@ namespace DevExpress.Data
             if (a.GetType() != b.GetType() && a is IConvertible && b is IConvertible && IsNumber(a) && IsNumber(b))
                 return Convert.ToDecimal(a).CompareTo(Convert.ToDecimal(b));
             if (a is string sa && b is string sb) return string.Compare(sa, sb, StringComparison.CurrentCulture);
-            return a is IComparable comparable ? comparable.CompareTo(b) : string.Compare(a.ToString(), b.ToString(), StringComparison.CurrentCulture);
+            return a is IComparable comparable && a.GetType() == b.GetType() ? comparable.CompareTo(b) : string.Compare(a.ToString(), b.ToString(), StringComparison.CurrentCulture);
         }
 
         static bool IsNumber(object value) => value is sbyte or byte or short or ushort or int or uint or long or ulong or float or double or decimal;

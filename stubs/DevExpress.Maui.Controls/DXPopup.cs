@@ -6,8 +6,8 @@ using System.ComponentModel;
 namespace DevExpress.Maui.Controls;
 
 public enum PopupVerticalAlignment { Top, Center, Bottom, Stretch }
-public enum PopupHorizontalAlignment { Start, Center, End, Stretch, Left, Right }
-public enum Placement { Top, Bottom, Left, Right }
+public enum PopupHorizontalAlignment { Start, Center, End, Stretch, Right }
+public enum Placement { Top, Bottom, Right }
 
 public class DXPopup : ContentView
 {

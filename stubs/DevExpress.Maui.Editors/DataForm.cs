@@ -8,7 +8,7 @@ using DevExpress.Maui.Editors;
 
 namespace DevExpress.Maui.DataForm;
 
-public enum CommitMode { Input, LostFocus, Manually }
+public enum CommitMode { Input, LostFocus }
 
 public interface IPickerSourceProvider
 {

@@ -6,13 +6,13 @@ using Microsoft.Maui.Controls.Internals;
 
 namespace DevExpress.Maui.Editors;
 
-public enum AutofillContentType { None, Password, Username }
+public enum AutofillContentType { None, Password }
 public enum CheckBoxPosition { Default, Start, End }
-public enum LoadingProgressMode { Default, Auto, Manual }
+public enum LoadingProgressMode { Default }
 public enum UpDownIconAlignment { Default, Start, End }
 public enum TimeFormatMode { InheritedFormatter, HourFormat12, HourFormat24 }
-public enum DXCalendarViewType { Day, Month, Year }
-public enum AutoCompleteEditTextChangeReason { UserInput, ItemSelected, ProgrammaticChange }
+public enum DXCalendarViewType { Day }
+public enum AutoCompleteEditTextChangeReason { UserInput }
 
 public class EditBase : ContentView
 {
@@ -49,9 +49,6 @@ public class EditBase : ContentView
     public string TextFontFamily { get; set; }
     public IconVisibility ClearIconVisibility { get; set; }
     public string PlaceholderText { get; set; }
-    public bool HasError { get; set; }
-    public string ErrorText { get; set; }
-    public bool IsReadOnly { get; set; }
 
     /// <summary>Sets a property and raises the change event when the value differs.</summary>
     protected void Change<T>(ref T field, T value, EventHandler handler)
@@ -202,22 +199,8 @@ public class AutoCompleteEditTextChangedEventArgs : EventArgs
     public AutoCompleteEditTextChangeReason Reason { get; }
 }
 
-public class DisableDateEventArgs : EventArgs
-{
-    public DisableDateEventArgs(DateTime date) => Date = date;
-    public DateTime Date { get; }
-    public bool IsDisabled { get; set; }
-}
+public class DisableDateEventArgs : EventArgs { }
 
-public class CustomSelectableCellAppearanceEventArgs : EventArgs
-{
-    public DateTime Date { get; init; }
-    public Color BackgroundColor { get; set; }
-    public Color TextColor { get; set; }
-}
+public class CustomSelectableCellAppearanceEventArgs : EventArgs { }
 
-public class CustomDayOfWeekCellAppearanceEventArgs : EventArgs
-{
-    public DayOfWeek DayOfWeek { get; init; }
-    public Color TextColor { get; set; }
-}
+public class CustomDayOfWeekCellAppearanceEventArgs : EventArgs { }

@@ -8,8 +8,7 @@ using ZXing.Net.Maui;
 
 namespace ZXing.Net.Maui
 {
-    [Flags]
-    public enum BarcodeFormats { None = 0, OneDimensional = 1, TwoDimensional = 2, All = OneDimensional | TwoDimensional }
+    public enum BarcodeFormats { All }
 
     public class BarcodeReaderOptions
     {
@@ -21,7 +20,6 @@ namespace ZXing.Net.Maui
     public class BarcodeResult
     {
         public string Value { get; init; }
-        public BarcodeFormats Format { get; init; }
     }
 
     public class BarcodeDetectionEventArgs : EventArgs
@@ -54,7 +52,7 @@ namespace ZXing.Net.Maui.Controls
         {
             if (!IsDetecting)
                 return false;
-            BarcodesDetected?.Invoke(this, new BarcodeDetectionEventArgs(new[] { new BarcodeResult { Value = value, Format = BarcodeFormats.OneDimensional } }));
+            BarcodesDetected?.Invoke(this, new BarcodeDetectionEventArgs(new[] { new BarcodeResult { Value = value } }));
             return true;
         }
     }
