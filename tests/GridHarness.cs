@@ -5,17 +5,19 @@ using Microsoft.Maui.Dispatching;
 
 namespace Tests;
 
-public class Produce : INotifyPropertyChanged
+public class Produce : INotifyPropertyChanged, IDataErrorInfo
 {
     string name;
     decimal price;
     public string Name { get => name; set { name = value; Changed(); } }
     public string Kind { get; set; }
-    public decimal Price { get => price; set { price = value; Changed(); } }
+    public decimal Price { get => price; set { price = value < 0 ? throw new ArgumentException("Цена не может быть отрицательной") : value; Changed(); } }
     public int Count { get; set; }
     public DateTime Picked { get; set; }
     public bool Organic { get; set; }
     public TimeSpan Ready { get; set; } = new(14, 5, 0);
+    string IDataErrorInfo.Error => null;
+    string IDataErrorInfo.this[string column] => column == "Count" && Count > 40 ? "Слишком много" : null;
     public event PropertyChangedEventHandler PropertyChanged;
     void Changed([CallerMemberName] string property = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(property));
 

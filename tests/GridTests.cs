@@ -34,6 +34,9 @@ public class GridTests
         Assert.Equal(new[] { typeof(TextColumn), typeof(TextColumn), typeof(NumberColumn), typeof(NumberColumn), typeof(DateColumn), typeof(CheckBoxColumn), typeof(TimeColumn) },
             grid.Columns.Select(c => c.GetType()));
         Assert.StartsWith("| Name | Kind | Price | Count | Picked | Organic |", grid.Text());
+        var table = new System.Data.DataTable();
+        table.Columns.Add("Name").Caption = "Товар";
+        Assert.Equal("Товар", Grids.Create(table).Columns["Name"].ActualCaption);
     }
 
     [Fact]
@@ -69,6 +72,19 @@ public class GridTests
         grid.TotalSummaryVisibility = VisibilityState.Visible;
         Assert.EndsWith("totals:  |  | SUM=4.800; MIN=0.500; MAX=2.000; Среднее 1.20 | COUNT=4; 59.0\n", grid.Text());
         Assert.Equal(59m, grid.GetTotalSummaryValue(grid.TotalSummaries[5]));
+        var previous = DevExpress.Maui.Core.Localizer.StringLoader;
+        DevExpress.Maui.Core.Localizer.StringLoader = new Russian();
+        try { Assert.Contains("| СУММА: 4.800;", grid.Text()); }
+        finally { DevExpress.Maui.Core.Localizer.StringLoader = previous; }
+    }
+
+    sealed class Russian : DevExpress.Maui.Core.Localizer.IStringLoader
+    {
+        public bool TryGetString(string key, out string value)
+        {
+            value = key switch { "GridStringId.Caption_SummarySum" => "СУММА", "GridStringId.TotalSummaryDisplayFormat" => "{0}: {2}", _ => null };
+            return value != null;
+        }
     }
 
     static string[] Names(DataGridView grid) => Enumerable.Range(0, grid.VisibleRowCount)
@@ -86,9 +102,13 @@ public class GridTests
         Assert.Equal(new[] { "Carrot", "Daikon", "Banana", "Apple" }, Names(grid));
         grid.ClearSorting();
         grid.Columns["Name"].SortMode = ColumnSortMode.Custom;
-        grid.CustomSort += (s, e) => e.Result = ((string)e.Value1).Length.CompareTo(((string)e.Value2).Length);
+        grid.CustomSort += (s, e) => e.Result = e.Value1 is string a ? a.Length.CompareTo(((string)e.Value2).Length) : -Comparer<object>.Default.Compare(e.Value1, e.Value2);
         grid.Columns["Name"].SortOrder = ColumnSortOrder.Ascending;
         Assert.Equal(new[] { "Apple", "Banana", "Carrot", "Daikon" }, Names(grid));
+        grid.ClearSorting();
+        grid.Columns["Price"].SortMode = ColumnSortMode.Custom;
+        grid.SortBy("Price");
+        Assert.Equal(new[] { "Daikon", "Apple", "Carrot", "Banana" }, Names(grid));
         grid.ClearSorting();
         Assert.Equal(new[] { "Apple", "Banana", "Carrot", "Daikon" }, Names(grid));
     }
@@ -118,6 +138,11 @@ public class GridTests
         grid.Columns["Price"].SortMode = ColumnSortMode.Custom;
         grid.GroupBy("Price");
         Assert.Equal(new[] { "[0.5]", "Banana", "Carrot", "[1.5]", "Apple", "Daikon" }, Names(grid));
+        grid.ClearGrouping();
+        ((Produce)grid.GetRowItem(3)).Picked = new DateTime(2025, 12, 30);
+        grid.Columns.Add(new DateColumn { FieldName = "Picked", GroupInterval = ColumnGroupInterval.DateYear });
+        grid.GroupBy("Picked");
+        Assert.Equal(new[] { "Daikon", "Apple", "Banana", "Carrot" }, Names(grid).Where(n => n[0] != '['));
     }
 
     [Fact]
@@ -135,6 +160,14 @@ public class GridTests
         Assert.Equal(new[] { "Carrot", "Daikon" }, Names(grid));
         grid.FilterString = "[Price] >";
         Assert.Equal(4, grid.VisibleRowCount);
+        grid.FilterString = "[Picked] > #yesterday#";
+        Assert.Equal(4, grid.VisibleRowCount);
+        grid.FilterString = "[Count] = 'many'";
+        Assert.Equal(0, grid.VisibleRowCount);
+        grid.ClearFilter();
+        Assert.Equal(("", 4), (grid.FilterString, grid.VisibleRowCount));
+        grid.FilterString = "[Count] = 'many'";
+        Assert.Equal(0, grid.VisibleRowCount);
         grid.ClearFilter();
         grid.Columns["Name"].AutoFilterCondition = DevExpress.Maui.Core.DataFilterCondition.Contains;
         grid.Columns["Name"].AutoFilterValue = "an";
@@ -150,17 +183,30 @@ public class GridTests
     {
         var items = new ObservableCollection<Produce>(Produce.Basket());
         var grid = Basket(items);
-        string error = null;
+        var provider = (DevExpress.Maui.DataGrid.Internal.IGridDataProvider)grid;
+        var errors = new List<string>();
         grid.ValidateCell += (s, e) => { if (e.FieldName == "Count" && (int)e.NewValue < 0) e.ErrorContent = "Не меньше нуля"; };
-        grid.ValidationError += (s, e) => error = e.ErrorContent;
+        grid.ValidationError += (s, e) => errors.Add(e.ErrorContent);
         grid.SetCellValue(0, "Count", 42);
         Assert.Equal(42, items[0].Count);
-        Assert.Equal("Не меньше нуля", ((DevExpress.Maui.DataGrid.Internal.IGridDataProvider)grid).SetCellValue("Count", 1, -1));
+        Assert.Equal("Не меньше нуля", provider.SetCellValue("Count", 1, -1));
         Assert.Equal(20, items[1].Count);
+        Assert.Equal("Цена не может быть отрицательной", provider.SetCellValue("Price", 1, -1m));
+        Assert.Equal(new[] { "Не меньше нуля", "Цена не может быть отрицательной" }, errors);
+        Assert.Equal(("Слишком много", null), (provider.GetCellErrorText("Count", 0), provider.GetCellErrorText("Count", 1)));
         grid.DeleteRow(1);
         Assert.Equal(new[] { "Apple", "Carrot", "Daikon" }, items.Select(i => i.Name));
         grid.MoveRow(0, 2);
         Assert.Equal(new[] { "Carrot", "Daikon", "Apple" }, items.Select(i => i.Name));
+        grid.GroupBy("Kind");
+        grid.MoveRow(grid.FindRowHandle(items[0]), grid.FindRowHandle(items[1]));
+        Assert.Equal(new[] { "[Fruit]", "Apple", "[Vegetable]", "Daikon", "Carrot" }, Names(grid));
+        grid.ClearGrouping();
+        grid.TotalSummaries.Add(Summary("Count", SummaryItemType.Sum));
+        grid.SortBy("Count");
+        grid.SetCellValue(grid.FindRowHandle(items[2]), "Count", 1);
+        Assert.Equal(new[] { "Apple", "Daikon", "Carrot" }, Names(grid));
+        Assert.EndsWith("totals:  |  |  | SUM=36\n", grid.Text());
         grid.IsReadOnly = true;
         grid.OpenEditor(0, "Name");
         Assert.False(grid.IsEditing);
@@ -235,6 +281,12 @@ public class GridTests
         Assert.True(grid.CanDragRow(0));
         grid.Drop(0, 3);
         Assert.Equal(new[] { "Banana", "Carrot", "Daikon", "Apple" }, items.Select(i => i.Name));
+        grid.GroupBy("Kind");
+        grid.ExpandGroupRow(grid.GetRowHandleByVisibleIndex(0));
+        grid.AllowDragDropSortedRows = true;
+        grid.Drop(1, 4);
+        Assert.Equal(new[] { "[Fruit]", "Apple", "[Vegetable]", "Carrot", "Banana", "Daikon" }, Names(grid));
+        grid.ClearGrouping();
         var refreshed = 0;
         grid.IsPullToRefreshEnabled = true;
         grid.PullToRefreshCommand = new Command(() => refreshed++);
@@ -243,6 +295,6 @@ public class GridTests
         grid.StartLoadMore();
         Assert.Equal((11, true), (refreshed, grid.IsRefreshing));
         grid.CustomCellAppearance += (s, e) => { if (((Produce)e.Item).Organic) e.BackgroundColor = Colors.Green; };
-        Assert.Equal(Colors.Green, grid.RaiseCustomCellAppearance(1, grid.Columns["Name"]).BackgroundColor);
+        Assert.Equal(Colors.Green, grid.RaiseCustomCellAppearance(grid.FindRowHandle(items.First(i => i.Organic)), grid.Columns["Name"]).BackgroundColor);
     }
 }
