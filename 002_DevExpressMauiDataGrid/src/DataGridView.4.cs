@@ -326,8 +326,8 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
     }
     /// <summary>
     /// Null summary values and empty strings are skipped, and the rest are joined with "; ". For
-    /// example, count 3 and sum 10 give "Count=3; Sum=10", with the wording set by the format
-    /// helper.
+    /// example, count 3 and sum 10 give "COUNT=3; Count: SUM=10", with the wording from
+    /// GridLocalizer.
     /// </summary>
     internal string GetGroupSummariesDisplayText(int groupRowHandle, IReadOnlyList<DataSummary> summaries) {
         var text = new StringBuilder();
