@@ -29,7 +29,7 @@ public class CoreTests
         }
         Assert.Equal(35.5m, Run(new SummaryCalculatorSum()));
         Assert.Equal(3L, Run(new SummaryCalculatorCount()));
-        Assert.Equal(35.5m / 4, Run(new SummaryCalculatorAverage()));
+        Assert.Equal(35.5m / 3, Run(new SummaryCalculatorAverage()));
         values = new object[] { 7, null, 3, 9 };
         Assert.Equal(3, Run(new SummaryCalculatorMin()));
         Assert.Equal(9, Run(new SummaryCalculatorMax()));
@@ -49,16 +49,33 @@ public class CoreTests
         var binding = new BindingList<string>();
         wrapper.Collection = binding;
         binding.Add("c");
+        binding.Add("d");
+        NotifyCollectionChangedEventArgs replaced = null;
+        wrapper.CollectionChanged += (s, e) => replaced = e;
+        binding[1] = "e";
+        Assert.Equal((NotifyCollectionChangedAction.Replace, 1, "e"), (replaced.Action, replaced.NewStartingIndex, replaced.NewItems[0]));
         wrapper.Collection = new List<int> { 1, 2 };
         Assert.Equal(new[] { NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Add, NotifyCollectionChangedAction.Remove,
-            NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Add, NotifyCollectionChangedAction.Reset }, actions);
+            NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Add, NotifyCollectionChangedAction.Add,
+            NotifyCollectionChangedAction.Replace, NotifyCollectionChangedAction.Reset }, actions);
         Assert.Equal((2, 2, typeof(int)), (wrapper.Count, wrapper[1], wrapper.ItemType));
         observable.Add("not watched any more");
-        Assert.Equal(6, actions.Count);
+        Assert.Equal(8, actions.Count);
+        wrapper.Collection = Sequence();
+        Assert.Equal((2, 2, null), (wrapper.Count, wrapper[1], wrapper[2]));
+        wrapper.Collection = Sequence().Where(x => x > 2);
+        Assert.Null(wrapper[0]);
+    }
+
+    static IEnumerable<int> Sequence()
+    {
+        yield return 1;
+        yield return 2;
     }
 
     public class Customer { public string Name { get; set; } }
     public class Order { public int Id { get; set; } public Customer Customer { get; set; } public string Note; }
+    public class Holder { public Holder(IEnumerable<int> items) => Items = items; public IEnumerable<int> Items { get; } }
 
     [Fact]
     public void PropertyAccessorsReadPlainNestedAndFieldPaths()
@@ -68,6 +85,9 @@ public class CoreTests
         Assert.Equal("Анна", PropertyAccessor.Create(typeof(Order), "Customer.Name", null).GetValue(order));
         Assert.Equal("срочно", PropertyAccessor.Create(typeof(Order), "Note", null).GetValue(order));
         Assert.Null(PropertyAccessor.Create(typeof(Order), "Customer.Name", null).GetValue(new Order()));
+        Assert.Null(PropertyAccessor.Create(typeof(Order), "Customer.Phone", null));
+        Assert.IsType<List<int>>(((Holder)ReflectionUtils.CreateInstance(typeof(Holder), new List<int>())).Items);
+        Assert.IsType<int[]>(((Holder)ReflectionUtils.CreateInstance(typeof(Holder), new int[0])).Items);
     }
 
     sealed class Listener : IWeakEventListener

@@ -208,7 +208,7 @@ namespace DevExpress.Maui.Core.Internal {
                 default:
                     // All remaining change types, including ItemChanged, are reported as Replace
                     // of the item at NewIndex.
-                    return new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, bindingList[e.NewIndex], null, e.OldIndex);
+                    return new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, bindingList[e.NewIndex], null, e.NewIndex);
             }
         }
     }

@@ -38,11 +38,13 @@ namespace DevExpress.Maui.Core.Internal {
         public virtual object this[int index] {
             get {
                 var e = source.GetEnumerator();
-                // Example: index 2 on [a, b, c] advances three times and stops on c.
-                while(e.MoveNext() && index > 0) {
+                bool moved;
+                // Example: index 2 on [a, b, c] advances three times and stops on c; index 3 runs
+                // past the end and gives null.
+                while((moved = e.MoveNext()) && index > 0) {
                     --index;
                 }
-                if(index != 0) {
+                if(!moved || index != 0) {
                     return null;
                 }
                 return e.Current;

@@ -74,7 +74,8 @@ namespace DevExpress.Maui.Core.Internal {
             string[] nameParts = propertyName.Split('.');
             if(nameParts.Length <= 1)
                 return null;
-            return new ComplexPropertyAccessor(objectType, nameParts, typeProvider);
+            var accessor = new ComplexPropertyAccessor(objectType, nameParts, typeProvider);
+            return accessor.PropertyType != null ? accessor : null;
         }
         public string PropertyName { get { return propertyName; } }
     }
@@ -255,8 +256,9 @@ namespace DevExpress.Maui.Core.Internal {
             Type objectType = ObjectType;
             for(int i = 0; i < propertyNames.Length; i++) {
                 var accessor = PropertyAccessor.CreateSimple(objectType, propertyNames[i], propertyTypeProvider);
+                // A segment that does not resolve leaves no chain, so the whole name resolves to nothing.
                 if(accessor == null) {
-                    break;
+                    return new PropertyAccessor[0];
                 }
                 objectType = accessor.PropertyType;
                 accessors.Add(accessor);

@@ -27,8 +27,7 @@ namespace DevExpress.Maui.Core.Internal {
         }
         public object CreateInstance(object arg) {
             // The constructor is chosen from the first argument's runtime type and then cached, so
-            // later calls with an argument of an unrelated type reuse the first constructor and
-            // fail the cast.
+            // later calls with an argument its parameter type does not accept fail the cast.
             if(Getter1 == null) Getter1 = CompileGetter1(arg);
             return Getter1.Invoke(arg);
         }
@@ -55,7 +54,7 @@ namespace DevExpress.Maui.Core.Internal {
             }
             if(constructor == null) throw new ArgumentException("Invalid constructor arguments.");
             var parameter = Expression.Parameter(typeof(object), "p");
-            var lambda = Expression.Lambda<Func<object, object>>(Expression.New(constructor, Expression.Convert(parameter, arg.GetType())), parameter);
+            var lambda = Expression.Lambda<Func<object, object>>(Expression.New(constructor, Expression.Convert(parameter, constructor.GetParameters()[0].ParameterType)), parameter);
             return lambda.Compile();
         }
         Func<object, object, object> CompileGetter2(object arg1, object arg2) {

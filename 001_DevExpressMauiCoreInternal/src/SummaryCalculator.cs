@@ -83,10 +83,11 @@ namespace DevExpress.Maui.Core.Internal {
             return true;
         }
         public override void ProcessValue(IDataSourceRow row, object value, IToDecimalConverter converter) {
-            // Every processed value counts toward the divisor, including null.
-            count++;
-            if(value != null)
+            // Null values are skipped, as the count summary skips them.
+            if(value != null) {
+                count++;
                 summaryValue += converter.ToDecimal(value);
+            }
         }
         public override void AccumulateValue(IDataSourceRow row, object value, IToDecimalConverter converter) {
             // Partials are the (sum, count) tuples from End, and anything else is ignored. For

@@ -18,6 +18,7 @@ namespace DevExpress.Maui.Core.Internal
                 type == typeof(decimal) ||
                 type == typeof(byte) ||
                 type == typeof(short) ||
+                type == typeof(ushort) ||
                 type == typeof(uint) ||
                 type == typeof(sbyte) ||
                 type == typeof(ulong) ||

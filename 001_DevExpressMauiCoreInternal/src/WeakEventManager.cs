@@ -164,7 +164,7 @@ namespace DevExpress.Maui.Core.Internal {
         }
 
         internal Dictionary<WeakRefrenceKey, List<WeakRefrenceKey>> TestHandlers { get { return handlers; } }
-        internal int TestOperationsSinceLastCleanUpCount { get; set; }
+        internal int TestOperationsSinceLastCleanUpCount { get { return operationsSinceLastCleanUpCount; } set { operationsSinceLastCleanUpCount = value; } }
 
         protected static WeakEventManager GetCurrentManager(Type managerType)
         {
