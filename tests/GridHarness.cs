@@ -30,6 +30,20 @@ public class Produce : INotifyPropertyChanged, IDataErrorInfo
     };
 }
 
+/// <summary>A renderer's view of a grid that notes each call it gets.</summary>
+public class RendererView : System.Reflection.DispatchProxy
+{
+    public List<string> Calls { get; } = new();
+    public Action<string> OnCall { get; set; }
+
+    protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+    {
+        Calls.Add(method.Name);
+        OnCall?.Invoke(method.Name);
+        return method.ReturnType == typeof(bool) ? false : null;
+    }
+}
+
 /// <summary>A grid over the caller's items, initialized as a page initializes it, read as its renderer reads it.</summary>
 public static class Grids
 {

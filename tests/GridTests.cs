@@ -25,6 +25,7 @@ public class GridTests
         var text = grid.Text();
         Assert.StartsWith("| Товар | Price | Picked | Organic | Kind | Count | Ready |\n| Apple | 1.500 | 2026-12-01 | True | Fruit | 10 | 14:05 |", text);
         Assert.Contains("| Daikon | 2.000 | 2026-10-02 | False | Vegetable | 5 | 14:05 |", text);
+        Assert.Contains("| 12_-45 |", Grids.Create(new[] { new Produce { Name = "12_45" } }, new TextColumn { FieldName = "Name", Mask = "000-00" }).Text());
     }
 
     [Fact]
@@ -207,6 +208,12 @@ public class GridTests
         grid.SetCellValue(grid.FindRowHandle(items[2]), "Count", 1);
         Assert.Equal(new[] { "Apple", "Daikon", "Carrot" }, Names(grid));
         Assert.EndsWith("totals:  |  |  | SUM=36\n", grid.Text());
+        var kind = new ComboBoxColumn { FieldName = "Kind", ItemsSource = new[] { "Fruit", "Vegetable" } };
+        grid.Columns.Add(kind);
+        var changes = 0;
+        kind.ValueChangedAction = () => changes++;
+        ((DevExpress.Maui.Editors.ComboBoxEdit)kind.CreateEditor(0)).SelectedValue = "Vegetable";
+        Assert.Equal(1, changes);
         grid.IsReadOnly = true;
         grid.OpenEditor(0, "Name");
         Assert.False(grid.IsEditing);
@@ -277,6 +284,9 @@ public class GridTests
         grid.EndSwipeItems.Add(swipe);
         swipe.ExecuteDelegate(1);
         Assert.Same(items[1], swiped);
+        Assert.True(swipe.CanExecuteDelegate(1));
+        swipe.Command = new Command(_ => { }, item => item is Produce);
+        Assert.True(swipe.CanExecuteDelegate(1));
         grid.AllowDragDropRows = true;
         Assert.True(grid.CanDragRow(0));
         grid.Drop(0, 3);
@@ -296,5 +306,16 @@ public class GridTests
         Assert.Equal((11, true), (refreshed, grid.IsRefreshing));
         grid.CustomCellAppearance += (s, e) => { if (((Produce)e.Item).Organic) e.BackgroundColor = Colors.Green; };
         Assert.Equal(Colors.Green, grid.RaiseCustomCellAppearance(grid.FindRowHandle(items.First(i => i.Organic)), grid.Columns["Name"]).BackgroundColor);
+        // A renderer's view: an update asked for while a pass runs gets a pass of its own.
+        var view = System.Reflection.DispatchProxy.Create<DevExpress.Maui.DataGrid.Internal.IGridView, RendererView>();
+        var calls = ((RendererView)(object)view).Calls;
+        ((RendererView)(object)view).OnCall = name => { if (name == "UpdateRows") grid.GridView.UpdateAppearance(); };
+        grid.SetGridView(view);
+        var loop = (PhoneHost.MainLoop)grid.Dispatcher;
+        loop.RunUntilIdle(TimeSpan.FromSeconds(1));
+        calls.Clear();
+        grid.GridView.UpdateRows();
+        loop.RunUntilIdle(TimeSpan.FromSeconds(1));
+        Assert.Equal(new[] { "UpdateRows", "UpdateAppearance" }, calls);
     }
 }

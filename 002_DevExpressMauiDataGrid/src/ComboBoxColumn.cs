@@ -71,7 +71,6 @@ namespace DevExpress.Maui.DataGrid {
             cb.FilterCondition = EditorFilterCondition;
             cb.FilterComparisonType = EditorFilterComparisonType;
             cb.IsDropDownIconVisible = IsDropDownIconVisible;
-            cb.SelectionChanged += OnValueChanged;
         }
         /// <summary>
         /// Weak handlers keep a live editor from holding the column in memory. Auto-row editors

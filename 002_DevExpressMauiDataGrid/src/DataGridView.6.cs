@@ -319,8 +319,8 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
 		int rowHandle = GetRowHandleByVisibleIndex(visibleIndex);
 		if(rowHandle == InvalidRowHandle) return null;
 		IReadOnlyList<DataSummary> groupSummaries = data.GetGroupSummaries(rowHandle);
-		// The value passed as the expanded state is the result of IsGroupCollapsed.
-		bool expanded = data.IsGroupCollapsed(rowHandle);
+		// The group row data takes the collapsed state.
+		bool collapsed = data.IsGroupCollapsed(rowHandle);
 		string format = GetGroupSummariesDisplayText(rowHandle, groupSummaries);
 		string groupText = GetGroupDisplayText(rowHandle, out object groupValue);
 		string groupColumnCaption = GroupColumn.ActualCaption;
@@ -329,7 +329,7 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
 		// recycled view does not allocate a new one.
 		if(cachedData == null)
 			cachedData = new GroupRowData(this);
-		cachedData.Set(rowHandle, groupColumnCaption, groupValue, groupText, displayFormat, format, expanded, groupSummaries, ((IDataGrid.IColumn)GroupColumn).GroupInterval);
+		cachedData.Set(rowHandle, groupColumnCaption, groupValue, groupText, displayFormat, format, collapsed, groupSummaries, ((IDataGrid.IColumn)GroupColumn).GroupInterval);
 		return cachedData;
 	}
 	object IGridDataProvider.GetCellValue(string fieldName, int visibleIndex) {

@@ -100,7 +100,7 @@ namespace DevExpress.Maui.DataGrid {
             set => SetValue(TemplateProperty, value);
         }
 
-        internal Func<int, bool> CanExecuteDelegate => (visibleRowIndex) => Command.CanExecute(GetTapArgs(visibleRowIndex));
+        internal Func<int, bool> CanExecuteDelegate => (visibleRowIndex) => Command == null || Command.CanExecute(GetTapArgs(visibleRowIndex).Item);
         /// <summary>
         /// Tap arguments are built once per tap. The command runs only if it is set and accepts the
         /// row item. Tap is raised afterwards either way.

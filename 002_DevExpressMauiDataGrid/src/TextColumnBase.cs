@@ -15,11 +15,7 @@ namespace DevExpress.Maui.DataGrid {
     /// chrome so it fits inside a cell.
     /// </summary>
     public abstract class TextColumnBase : GridColumn {
-        /// <summary>
-        /// The change callback reports LineBreakMode rather than FontColor, so listeners filtering
-        /// on the FontColor name get no notice when the color changes.
-        /// </summary>
-        public static readonly MauiControls.BindableProperty FontColorProperty = BindingUtils.Instance.CreateBindableProperty<TextColumnBase, Color>(o => o.FontColor, DXColor.Default, MauiControls.BindingMode.OneWay, null, (x, o, n) => ((TextColumnBase)x).RaiseAfterPropertyChanged(nameof(LineBreakMode)), null);
+        public static readonly MauiControls.BindableProperty FontColorProperty = BindingUtils.Instance.CreateBindableProperty<TextColumnBase, Color>(o => o.FontColor, DXColor.Default, MauiControls.BindingMode.OneWay, null, (x, o, n) => ((TextColumnBase)x).RaiseAfterPropertyChanged(nameof(FontColor)), null);
         public static readonly MauiControls.BindableProperty FontSizeProperty = BindingUtils.Instance.CreateBindableProperty<TextColumnBase, double>(o => o.FontSize, 0.0, MauiControls.BindingMode.OneWay, null, (x, o, n) => ((TextColumnBase)x).RaiseAfterPropertyChanged(nameof(FontSize)), null, null, null);
         public static readonly MauiControls.BindableProperty FontFamilyProperty = BindingUtils.Instance.CreateBindableProperty<TextColumnBase, string>(o => o.FontFamily, string.Empty, MauiControls.BindingMode.OneWay, null, (x, o, n) => ((TextColumnBase)x).RaiseAfterPropertyChanged(nameof(FontFamily)), null, null, null);
         public static readonly MauiControls.BindableProperty FontAttributesProperty = BindingUtils.Instance.CreateBindableProperty<TextColumnBase, MauiControls.FontAttributes>(o => o.FontAttributes, MauiControls.FontAttributes.None, MauiControls.BindingMode.OneWay, null, (x, o, n) => ((TextColumnBase)x).RaiseAfterPropertyChanged(nameof(FontAttributes)), null, null, null);

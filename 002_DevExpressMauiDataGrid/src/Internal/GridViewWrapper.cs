@@ -117,14 +117,15 @@ namespace DevExpress.Maui.DataGrid.Internal {
             InvalidateCore();
         }
         /// <summary>
-        /// At most one callback is queued at a time, and the invalidate field marks it as pending.
+        /// At most one callback is queued at a time, and the invalidate field marks it as pending
+        /// until the callback starts, so a request made during the pass queues the next one.
         /// </summary>
         void InvalidateCore() {
             if(invalidate || invalidateLocker) return;
             invalidate = true;
             bool res = grid.Dispatcher.Dispatch(() => {
-                DoInvalidate();
                 invalidate = false;
+                DoInvalidate();
             });
             // Dispatch returned false, so nothing was queued. Clearing the mark lets the next
             // request try again, and the raised flags stay set until then.

@@ -56,6 +56,7 @@ namespace DevExpress.Maui.DataGrid.Internal {
 						result.Append(valueSymbol);
 						maskIndex++;
 						valueIndex++;
+						break;
 					}
 					else {
 						// A character that fits neither the slot nor the placeholder ends the

@@ -25,7 +25,8 @@ namespace DevExpress.Maui.DataGrid.Android.Internal {
 			// In the filter row, a null filter value selects the blank entry at position 0.
 			if(rowIndex < 0 && value == null)
 				return 0;
-			var itemCount = GetItemCount(rowIndex);
+			// The values alone are searched; the filter row's blank entry is not one of them.
+			var itemCount = GetItemCount(0);
 			for(int i = 0; i < itemCount; i++) {
 				if(GetValue(i).Equals(value))
 					return rowIndex >= 0 ? i : i + 1;

@@ -81,6 +81,8 @@ namespace DevExpress.Maui.DataGrid.Android.Internal {
 		public void UpdateAppearance(View view, GridColumnModel gridColumnModel, AppearanceBase customAppearance, int rowIndex) {
 			if(customAppearance != null) {
 				customAppearanceCache[rowIndex] = customAppearance;
+			} else {
+				customAppearanceCache.Remove(rowIndex);
 			}
 			this.gridColumnModel = gridColumnModel;
 		}

@@ -104,11 +104,10 @@ namespace DevExpress.Maui.DataGrid.Android.Internal {
 		}
 
 		/// <summary>
-		/// Compares the raw rowIndex against the filter handle, unlike GetEditableView and
-		/// UpdateContent, which convert it first.
+		/// Converts the visible index to a row handle first, as GetEditableView and UpdateContent do.
 		/// </summary>
 		VisualElement GetActualEditor(int rowIndex) {
-			return rowIndex == AutoFilterRowHandle ? autoFilterEditor : editor;
+			return dataGridView.GetRowHandleByVisibleIndex(rowIndex) == AutoFilterRowHandle ? autoFilterEditor : editor;
 		}
 	}
 }
