@@ -58,6 +58,15 @@ public sealed class FrontDeskTests : IDisposable
         Assert.Contains("Button btnLastDevice: Последнее место", screen);
         Assert.Contains("CollectionView listTables: 2 items\n    [0] Стол 1 | Зал | 300\n    [1] Стол 2 | Зал | 300", screen);
         Assert.Contains("CollectionView listTables: 3 items", Device.SignedIn(server, location: "Все").Screen);
+
+        var file = Path.Combine(Directory.CreateTempSubdirectory("backoffice").FullName, "no-tables.json");
+        File.WriteAllText(file, """{ "Users": [ { "ID": 1, "DisplayName": "Анна", "RoleID": 1, "Password": "1111" } ], "Tables": null }""");
+        using var noTables = new BackOffice(file);
+        var data = Directory.CreateTempSubdirectory("allanix-phone").FullName;
+        File.WriteAllText(Path.Combine(data, "preferences.json"), $$"""{ "ipPort": "{{noTables.Address}}" }""");
+        screen = new Device(data).Run("type tbPassword 1111", "tap btnApplyPassword", "screen");
+        Assert.Contains("alert \"Внимание\": Возможно, нет связи с сервером", screen);
+        Assert.Contains("popup PopupPassword (open)", screen);
     }
 
     [Fact]
@@ -110,6 +119,8 @@ public sealed class FrontDeskTests : IDisposable
                      "payment: card 1002 bonus -180.00 [Table:Стол 1] -> prepaid 0.00, bonus 320.00", Payments);
         device.Run("back", "tile listTables 1", "scan 1002");
         Assert.EndsWith("payment: card 1002 bonus -300.00 [Table:Стол 2] -> prepaid 0.00, bonus 20.00", Payments);
+        device.Run("scan 1004");
+        Assert.EndsWith("payment: card 1004 bonus -300.00 [Table:Стол 2] -> prepaid -50.00, bonus 100.00", Payments);
     }
 
     [Fact]
@@ -121,6 +132,14 @@ public sealed class FrontDeskTests : IDisposable
         Assert.Contains("alert \"Ой\": Клиент с картой 9999 не найден", output);
         Assert.Contains("detecting True", output);
         Assert.Empty(Payments);
+
+        using var refusing = new RefusingBackOffice();
+        AllaNix.Settings.ipPort = refusing.Address;
+        output = device.Run("scan 1001", "scan 1001", "screen");
+        Assert.Equal(2, output.Split("alert \"Внимание\": Возможно, нет связи с сервером").Length - 1);
+        Assert.DoesNotContain("ПОВТОР", output);
+        Assert.Contains("Label lbl: Считайте карту", output);
+        Assert.Contains("detecting True", output);
     }
 
     [Fact]

@@ -61,6 +61,38 @@ public sealed class BackOffice : IDisposable
     }
 }
 
+/// <summary>A back office that finds every card (prepaid 1000) and refuses every charge.</summary>
+public sealed class RefusingBackOffice : IDisposable
+{
+    readonly HttpListener listener = new();
+
+    public RefusingBackOffice()
+    {
+        var port = new TcpListener(IPAddress.Loopback, 0);
+        port.Start();
+        Address = "127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
+        port.Stop();
+        listener.Prefixes.Add($"http://{Address}/");
+        listener.Start();
+        Task.Run(async () =>
+        {
+            while (listener.IsListening)
+            {
+                var context = await listener.GetContextAsync();
+                var found = context.Request.HttpMethod == "GET";
+                context.Response.StatusCode = found ? 200 : 500;
+                if (found)
+                    await context.Response.OutputStream.WriteAsync("""{ "ID": 1, "BalancePrePayment": 1000 }"""u8.ToArray());
+                context.Response.Close();
+            }
+        });
+    }
+
+    public string Address { get; }
+
+    public void Dispose() => listener.Close();
+}
+
 /// <summary>The app in the phone host with a data folder of its own; Run gives what the host printed.</summary>
 public sealed class Device
 {

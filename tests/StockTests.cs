@@ -58,7 +58,13 @@ public sealed class StockTests : IDisposable
         Open(device, new RevisionPage(new ObservableCollection<Operations>(rows)));
         Assert.Contains("page RevisionPage", device.Run("answer Отмена", "tap btnSaveOperation", "screen"));
         Assert.Contains("page FriendPage", device.Run("tap +", "screen"));
-        device.Run("back", "answer Отправить и удалить с устройства", "tap btnSaveOperation");
+        Settings.ipPort = "127.0.0.1:1";
+        var refused = device.Run("back", "answer Отправить и удалить с устройства", "tap btnSaveOperation", "screen");
+        Assert.Contains("alert \"Внимание\": Возможно, нет связи с сервером", refused);
+        Assert.Contains("page RevisionPage", refused);
+        Assert.Equal(9, App.Database.GetMaxDocNumber(4, 1));
+        Settings.ipPort = server.Address;
+        device.Run("answer Отправить и удалить с устройства", "tap btnSaveOperation");
         Assert.Contains("operation saved: object 1, type 4, 2 rows", server.Output);
         Assert.Contains("document 9, good 8, quantity 3.000, user 1", server.Output);
         Assert.Equal(0, App.Database.GetMaxDocNumber(4, 1));

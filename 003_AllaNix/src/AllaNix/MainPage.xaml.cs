@@ -68,6 +68,13 @@ namespace AllaNix
                 PopupPassword.IsOpen = false; // закрываем PopUp
                 tbPassword.Text = string.Empty; // Очищаем строку
                 await Settings.allInfo.GetAll();
+                // A failed load leaves the lists null: the failure is told and the password asked again.
+                if (Settings.allInfo.ObjectDict == null || Settings.allInfo.ListLocation == null)
+                {
+                    btnChangeUser_Clicked(sender, e);
+                    await DisplayAlert("Внимание", "Возможно, нет связи с сервером", "ОK");
+                    return;
+                }
                 // The object saved at the last settings save is restored. 0 is the default used
                 // before any object has been saved.
                 Settings.GetObject(Preferences.Get("objectID", 0));

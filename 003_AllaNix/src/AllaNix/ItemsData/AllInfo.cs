@@ -16,9 +16,12 @@ namespace AllaNix.ItemsData
 
         public async Task GetAll()
         {
-            // Both lists are null if a request failed, and the sort below would then throw.
+            // Both lists are null if a request failed; without tables the locations are null too,
+            // which the callers check.
             TableDict = await MethodExecute.GetTablessItems();
             ObjectDict = await MethodExecute.GetListObjects();
+            ListLocation = null;
+            if (TableDict == null) return;
 
             TableDict = TableDict.OrderBy(x => x.Location).ToList();
 

@@ -20,7 +20,7 @@ namespace AllaNix.Methods
 
             try
             {
-                var client = new RestClient(Settings.apiUrl + controller);
+                using var client = new RestClient(Settings.apiUrl + controller);
                 var request = new RestRequest();
                 // A timeout of 0 means RestSharp applies no per-request timeout of its own.
                 request.Timeout = 0;
@@ -113,7 +113,7 @@ namespace AllaNix.Methods
         {
             try
             {
-                var client = new RestClient(Settings.apiUrl + "/api/checksettings");
+                using var client = new RestClient(Settings.apiUrl + "/api/checksettings");
                 var request = new RestRequest();
                 request.Timeout = 0;
                 request.Method = Method.Get;
@@ -145,7 +145,7 @@ namespace AllaNix.Methods
 
             try
 			{
-                var client = new RestClient(Settings.apiUrl);
+                using var client = new RestClient(Settings.apiUrl);
                 var request = new RestRequest("/api/users", Method.Post);
                 request.AddJsonBody(new ItemsData.UsersItems { Password = password });
 
@@ -167,15 +167,15 @@ namespace AllaNix.Methods
 
         /// <summary>
         /// Sends a whole document in one POST, with venue and type in the query and rows in the
-        /// body; the result is not reported back.
+        /// body; true only when the server answers 200.
         /// </summary>
-        public static void  SaveOperations(List<OperationsMobile> listopm, int opertype)
+        public static bool SaveOperations(List<OperationsMobile> listopm, int opertype)
         {
             RestResponse response = null;
 
             try
             {
-                var client = new RestClient(Settings.apiUrl);
+                using var client = new RestClient(Settings.apiUrl);
                 var request = new RestRequest("/api/saveoperation", Method.Post);
 
                 request.AddQueryParameter("objectid", Settings.CurrentObject.ID);
@@ -184,40 +184,41 @@ namespace AllaNix.Methods
 
                 response = client.ExecutePost(request);
 
-                if (response.StatusCode != HttpStatusCode.OK) return;
+                if (response.StatusCode != HttpStatusCode.OK) return false;
 
+                return true;
             }
             catch (Exception ex)
             {
-
+                return false;
             }
 
 
         }
 
         /// <summary>
-        /// Posts payments to the partners endpoint; failures are swallowed as in SaveOperations.
+        /// Posts payments to the partners endpoint; true only when the server answers 200, as in SaveOperations.
         /// </summary>
-        public static void SavePayments(PaymentsSend listpay)
+        public static bool SavePayments(PaymentsSend listpay)
         {
             RestResponse response = null;
 
             try
             {
-                var client = new RestClient(Settings.apiUrl);
+                using var client = new RestClient(Settings.apiUrl);
                 var request = new RestRequest("/api/partners", Method.Post);
 
                 request.AddJsonBody(listpay);
 
                 response = client.ExecutePost(request);
 
-                if (response.StatusCode != HttpStatusCode.OK) return;
+                if (response.StatusCode != HttpStatusCode.OK) return false;
 
-
+                return true;
             }
             catch (Exception ex)
             {
-
+                return false;
             }
 
 

@@ -56,15 +56,21 @@ public partial class CameraPage : ContentPage
 		var x = e.Results?.FirstOrDefault();
 		if (x != null)
 		{
-			// Detection stops here so the same card is not processed again while the lookup is
-			// running; every branch below sets it back to true, except exit.
-			barcodeView.IsDetecting = false;
+			// Detection events can arrive off the main thread, so the views are changed on it; a
+			// code that arrives there after detection has stopped is dropped.
+			Dispatcher.Dispatch(() =>
+			{
+				if (!barcodeView.IsDetecting) return;
+				// Detection stops here so the same card is not processed again while the lookup is
+				// running; every branch below sets it back to true, except exit.
+				barcodeView.IsDetecting = false;
 
-			// Every character outside ASCII letters and digits is stripped, so scanned numbers
-			// match typed ones without dashes or spaces.
-			BarcodeText = regex.Replace(x.Value, "");
-			frmFocus.BackgroundColor = Color.FromArgb("#FFFF00");
-			PartnerDetected(BarcodeText, x);
+				// Every character outside ASCII letters and digits is stripped, so scanned numbers
+				// match typed ones without dashes or spaces.
+				BarcodeText = regex.Replace(x.Value, "");
+				frmFocus.BackgroundColor = Color.FromArgb("#FFFF00");
+				PartnerDetected(BarcodeText, x);
+			});
 		}
 	}
 
@@ -141,6 +147,7 @@ public partial class CameraPage : ContentPage
 			}
 			else if(balance >= table.Price && !isDoubleClient)
 			{
+				bool saved;
 				// Prepaid funds are spent first. When they cover the price, the whole price comes
 				// from them and no bonus record is sent.
 				if (partner.BalancePrePayment >= table.Price )
@@ -157,7 +164,7 @@ public partial class CameraPage : ContentPage
 					paymentsSend.PrePay.Note = "[Table:" + table.DisplayName + "]";
 					paymentsSend.PrePay.ObjectID = Settings.CurrentObject.ID;
 				
-					MethodExecute.SavePayments(paymentsSend);
+					saved = MethodExecute.SavePayments(paymentsSend);
 				}
 				else
 				{
@@ -165,8 +172,7 @@ public partial class CameraPage : ContentPage
 					paymentsSend = new PaymentsSend();
 					// Otherwise all remaining prepaid funds are spent, and bonus points cover the
 					// rest. Example: price 300, prepaid 120, bonus 500 gives prepaid -120 and
-					// bonus -180. With zero or negative prepaid, the bonus covers the full
-					// difference.
+					// bonus -180. With zero or negative prepaid, the bonus covers the whole price.
 					if (partner.BalancePrePayment > 0)
 					{
 						paymentsSend.PrePay = new Prepayments();
@@ -179,13 +185,27 @@ public partial class CameraPage : ContentPage
 						paymentsSend.PrePay.ObjectID = Settings.CurrentObject.ID;
 					}
 					paymentsSend.Bonus = new Bonuses();
-					paymentsSend.Bonus.Sum = -(table.Price - partner.BalancePrePayment);
+					paymentsSend.Bonus.Sum = -(table.Price - Math.Max(partner.BalancePrePayment, 0));
 					paymentsSend.Bonus.UserID = Settings.CurrentUser.ID;
 					paymentsSend.Bonus.PartnerID = partner.ID;
 					paymentsSend.Bonus.Transaction = $"[TableID:{table.ID}]";
 					paymentsSend.Bonus.Note = "[Table:" + table.DisplayName + "]";
 					paymentsSend.Bonus.ObjectID = Settings.CurrentObject.ID;
-					MethodExecute.SavePayments(paymentsSend);
+					saved = MethodExecute.SavePayments(paymentsSend);
+				}
+
+				if (!saved)
+				{
+					// Nothing was charged: the card may be scanned again as a first read.
+					await Dispatcher.DispatchAsync(async () =>
+					{
+						LongVibration(2000);
+						await DisplayAlert("Внимание", "Возможно, нет связи с сервером", "ОK");
+						listReadCard.Remove(cardNumber);
+						barcodeView.IsDetecting = true;
+						frmFocus.BackgroundColor = Color.FromArgb("#000000");
+					});
+					return;
 				}
 
 				await Dispatcher.DispatchAsync(async () =>

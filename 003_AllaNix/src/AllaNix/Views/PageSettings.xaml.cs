@@ -21,7 +21,6 @@ public partial class PageSettings : ContentPage
         else
         {
             Application.Current.MainPage = new NavigationPage(new MainPage());
-            await Navigation.PushModalAsync(new MainPage());
         }
     }
 

@@ -128,9 +128,13 @@ namespace AllaNix.Views
 
                     }
 
-                    // The call blocks the UI thread until the server answers, and failures are
-                    // swallowed, so the page closes either way.
-                    MethodExecute.SaveOperations(listopm, OperType);
+                    // The call blocks the UI thread until the server answers; a failed send keeps
+                    // the document on the device and the page open.
+                    if (!MethodExecute.SaveOperations(listopm, OperType))
+                    {
+                        await DisplayAlert("Внимание", "Возможно, нет связи с сервером", "ОK");
+                        return;
+                    }
                     if (action == "Отправить и удалить с устройства")
                         App.Database.DeleteItemOperations(DocNumber, Settings.CurrentObject.ID, OperType);
                     break;
