@@ -17,10 +17,7 @@ public sealed class BackOffice : IDisposable
 
     public BackOffice(string data = null)
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        Address = "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        Address = FreeAddress();
         var configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
         var dll = Path.Combine(Root, "stubs", "BackOffice", "bin", configuration, "net10.0", "BackOffice.dll");
         process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://{Address}" + (data == null ? "" : $" --data \"{data}\"")) { RedirectStandardOutput = true, RedirectStandardError = true });
@@ -39,6 +36,16 @@ public sealed class BackOffice : IDisposable
     }
 
     public static string Root { get; } = FindRoot();
+
+    /// <summary>A loopback address with a port nobody listens on.</summary>
+    public static string FreeAddress()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var address = "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return address;
+    }
     public string Address { get; }
 
     public string Output
@@ -68,10 +75,7 @@ public sealed class RefusingBackOffice : IDisposable
 
     public RefusingBackOffice()
     {
-        var port = new TcpListener(IPAddress.Loopback, 0);
-        port.Start();
-        Address = "127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
-        port.Stop();
+        Address = BackOffice.FreeAddress();
         listener.Prefixes.Add($"http://{Address}/");
         listener.Start();
         Task.Run(async () =>
