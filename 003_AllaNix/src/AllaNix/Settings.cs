@@ -150,7 +150,7 @@ public static class Settings
     /// <summary>
     /// Выбранная тема
     /// </summary>
-    public static int Theme { get; set; } = 2;
+    public static int Theme { get; set; } = (int)AppTheme.Dark;
 
     /// <summary>
     /// Изменение темы
@@ -164,7 +164,7 @@ public static class Settings
             case (int)AppTheme.Light:
                 if (!isStart)
                 {
-                    Theme = 2;
+                    Theme = (int)AppTheme.Dark;
                     Preferences.Set("Theme", Theme);
                 }
                 Application.Current.UserAppTheme = (AppTheme)Theme;
@@ -172,7 +172,7 @@ public static class Settings
             case (int)AppTheme.Dark:
                 if (!isStart)
                 {
-                    Theme = 1;
+                    Theme = (int)AppTheme.Light;
                     Preferences.Set("Theme", Theme);
                 }
                 Application.Current.UserAppTheme = (AppTheme)Theme;
@@ -180,7 +180,7 @@ public static class Settings
             default:
                 if (!isStart)
                 {
-                    Theme = 2;
+                    Theme = (int)AppTheme.Dark;
                     Preferences.Set("Theme", Theme);
                 }
                 Application.Current.UserAppTheme = (AppTheme)Theme;
