@@ -33,7 +33,7 @@ namespace AllaNix
             // fetched.
             Settings.allInfo = new ItemsData.AllInfo();
             Settings.allInfo.UserDict = await MethodExecute.GetUsersItems();
-            Settings.allInfo.TableDict = await MethodExecute.GetTablessItems();
+            Settings.allInfo.TableDict = await MethodExecute.GetTablesItems();
             Settings.allInfo.ObjectDict = await MethodExecute.GetListObjects();
             App.Database.ClearDataBase();
             App.Database.WriteAll(Settings.allInfo);

@@ -18,7 +18,7 @@ namespace AllaNix.ItemsData
         {
             // Both lists are null if a request failed; without tables the locations are null too,
             // which the callers check.
-            TableDict = await MethodExecute.GetTablessItems();
+            TableDict = await MethodExecute.GetTablesItems();
             ObjectDict = await MethodExecute.GetListObjects();
             ListLocation = null;
             if (TableDict == null) return;

@@ -73,7 +73,7 @@ namespace AllaNix.Methods
             return JsonConvert.DeserializeObject<List<ItemsData.UsersItems>>(result);
         }
 
-        public static async Task<List<ItemsData.TablesItems>> GetTablessItems()
+        public static async Task<List<ItemsData.TablesItems>> GetTablesItems()
         {
             string result = await RefreshDataAsync("/api/tables");
             if (string.IsNullOrWhiteSpace(result)) return null;
