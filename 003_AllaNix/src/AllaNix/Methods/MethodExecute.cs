@@ -199,7 +199,7 @@ namespace AllaNix.Methods
         /// <summary>
         /// Posts payments to the partners endpoint; true only when the server answers 200, as in SaveOperations.
         /// </summary>
-        public static bool SavePayments(PaymentsSend listpay)
+        public static bool SavePayments(PaymentsSend payment)
         {
             RestResponse response = null;
 
@@ -208,7 +208,7 @@ namespace AllaNix.Methods
                 using var client = new RestClient(Settings.apiUrl);
                 var request = new RestRequest("/api/partners", Method.Post);
 
-                request.AddJsonBody(listpay);
+                request.AddJsonBody(payment);
 
                 response = client.ExecutePost(request);
 

@@ -19,7 +19,7 @@ public partial class CameraPage : ContentPage
 
 	bool edited = true;
 	private TablesItems table;
-	int i = 0;
+	int admittedCount = 0;
 	List<string> listReadCard = new List<string>();
 	Regex regex = new Regex("[^a-zA-Z0-9]");
 	public CameraPage(TablesItems table)
@@ -53,8 +53,8 @@ public partial class CameraPage : ContentPage
 		BarcodeText = String.Empty;
 		// Only the first result is handled even though the reader is set to report multiple codes
 		// per frame.
-		var x = e.Results?.FirstOrDefault();
-		if (x != null)
+		var barcode = e.Results?.FirstOrDefault();
+		if (barcode != null)
 		{
 			// Detection events can arrive off the main thread, so the views are changed on it; a
 			// code that arrives there after detection has stopped is dropped.
@@ -67,9 +67,9 @@ public partial class CameraPage : ContentPage
 
 				// Every character outside ASCII letters and digits is stripped, so scanned numbers
 				// match typed ones without dashes or spaces.
-				BarcodeText = regex.Replace(x.Value, "");
+				BarcodeText = regex.Replace(barcode.Value, "");
 				frmFocus.BackgroundColor = Color.FromArgb("#FFFF00");
-				PartnerDetected(BarcodeText, x);
+				PartnerDetected(BarcodeText, barcode);
 			});
 		}
 	}
@@ -218,8 +218,8 @@ public partial class CameraPage : ContentPage
 					if (result)
 					{
 						// The counter counts only players admitted and continued from this page.
-						i++;
-						lbl.Text = $"{i} человек запущено";
+						admittedCount++;
+						lbl.Text = $"{admittedCount} человек запущено";
 
 						barcodeView.IsDetecting = true;
 
