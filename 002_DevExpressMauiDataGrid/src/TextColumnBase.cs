@@ -100,7 +100,7 @@ namespace DevExpress.Maui.DataGrid {
         /// An explicitly set column value wins over the appearance, even if it was set to the
         /// default; for example FontSize set to 0 yields 0, not the appearance size.
         /// </summary>
-        internal double GetActuaFontSize() {
+        internal double GetActualFontSize() {
             return IsSet(FontSizeProperty) ? FontSize : ActualAppearance.FontSize;
         }
         internal string GetActualFontFamily() {

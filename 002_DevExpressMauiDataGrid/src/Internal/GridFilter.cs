@@ -51,7 +51,7 @@ namespace DevExpress.Maui.DataGrid.Internal {
         internal GridFilter(GridColumnCollection columns) {
             this.columns = columns;
             this.columns.CollectionChanged += OnColumnsCollectionChanged;
-            this.columns.ColumnPropertyChanged += OnColumnPropertyChanged; ;
+            this.columns.ColumnPropertyChanged += OnColumnPropertyChanged;
             autoFilters = new ObservableCollection<GridAutoFilter>();
             autoFilters.CollectionChanged += OnCollectionChanged;
         }
@@ -154,16 +154,15 @@ namespace DevExpress.Maui.DataGrid.Internal {
                 }
                 else if(column is TimeColumn) {
                     if(value is DateTime dateTimeValue) {
-                        var wrapcriteria = new Func<CriteriaOperator, CriteriaOperator>(criteriaOperator =>
+                        var toDouble = new Func<CriteriaOperator, CriteriaOperator>(criteriaOperator =>
                                 new FunctionOperator(FunctionOperatorType.ToDouble, criteriaOperator));
-                        var left = wrapcriteria(new OperandProperty(column.FieldName));
-                        var r1 = dateTimeValue;
+                        var left = toDouble(new OperandProperty(column.FieldName));
                         // Truncates to the minute and covers it fully: 14:37:25.500 gives
                         // 14:37:00.000 to 14:37:59.999.
-                        var r0 = dateTimeValue - new TimeSpan(0, 0, 0, r1.Second, r1.Millisecond);
-                        var r2 = r0 + new TimeSpan(0, 0, 0, 59, 999);
-                        var start = wrapcriteria(new OperandValue(r0));
-                        var end = wrapcriteria(new OperandValue(r2));
+                        var minuteStart = dateTimeValue - new TimeSpan(0, 0, 0, dateTimeValue.Second, dateTimeValue.Millisecond);
+                        var minuteEnd = minuteStart + new TimeSpan(0, 0, 0, 59, 999);
+                        var start = toDouble(new OperandValue(minuteStart));
+                        var end = toDouble(new OperandValue(minuteEnd));
                         return new BetweenOperator(left, start, end);
                     }
                     if(value is TimeSpan timeSpanValue) {
@@ -196,8 +195,8 @@ namespace DevExpress.Maui.DataGrid.Internal {
             return where;
         }
         internal void ClearFilter() {
-            foreach(GridColumn colum in columns)
-                colum.AutoFilterValue = null;
+            foreach(GridColumn column in columns)
+                column.AutoFilterValue = null;
             AutoFilters.Clear();
             // Each step raises its own change notification for ActualFilterExpression.
             FilterExpression = null;
@@ -212,7 +211,7 @@ namespace DevExpress.Maui.DataGrid.Internal {
         /// </summary>
         internal void SubscribeColumnsEvents() {
             columns.CollectionChanged += OnColumnsCollectionChanged;
-            columns.ColumnPropertyChanged += OnColumnPropertyChanged; ;
+            columns.ColumnPropertyChanged += OnColumnPropertyChanged;
         }
     }
 }

@@ -112,7 +112,7 @@ namespace DevExpress.Maui.DataGrid.Android.Internal {
             // This block runs before the TextColumn block, and TextColumn passes both type checks.
             // It replaces the TextSize and Typeface set above with the text-column font.
             if(gridColumn is TextColumnBase textColumn) {
-                double fontSize = textColumn.GetActuaFontSize();
+                double fontSize = textColumn.GetActualFontSize();
                 string fontFamily = textColumn.GetActualFontFamily();
                 Microsoft.Maui.Controls.FontAttributes fontAttributes = textColumn.GetActualFontAttributes();
                 Microsoft.Maui.Font affixFont = Microsoft.Maui.Font.OfSize(fontFamily, fontSize).WithAttributes(fontAttributes);
