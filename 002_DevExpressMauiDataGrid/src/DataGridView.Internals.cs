@@ -83,23 +83,23 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
 			return TotalSummaries.Count > 0;
 		}
 	}
-	void OnTotalSummaryItemAdding(object sender, GridColumnSummary x) {
-		x.Parent = this;
-		x.BindingContext = BindingContext;
-		x.PropertyChanged += OnTotalSummaryItemPropertyChanged;
+	void OnTotalSummaryItemAdding(object sender, GridColumnSummary summary) {
+		summary.Parent = this;
+		summary.BindingContext = BindingContext;
+		summary.PropertyChanged += OnTotalSummaryItemPropertyChanged;
 	}
-	void OnTotalSummaryItemRemoving(object sender, GridColumnSummary x) {
-		x.Parent = null;
-		x.PropertyChanged -= OnTotalSummaryItemPropertyChanged;
+	void OnTotalSummaryItemRemoving(object sender, GridColumnSummary summary) {
+		summary.Parent = null;
+		summary.PropertyChanged -= OnTotalSummaryItemPropertyChanged;
 	}
-	void OnGroupSummaryItemAdding(object sender, GridColumnSummary x) {
-		x.Parent = this;
-		x.BindingContext = BindingContext;
-		x.PropertyChanged += OnGroupSummaryItemPropertyChanged;
+	void OnGroupSummaryItemAdding(object sender, GridColumnSummary summary) {
+		summary.Parent = this;
+		summary.BindingContext = BindingContext;
+		summary.PropertyChanged += OnGroupSummaryItemPropertyChanged;
 	}
-	void OnGroupSummaryItemRemoving(object sender, GridColumnSummary x) {
-		x.Parent = null;
-		x.PropertyChanged -= OnGroupSummaryItemPropertyChanged;
+	void OnGroupSummaryItemRemoving(object sender, GridColumnSummary summary) {
+		summary.Parent = null;
+		summary.PropertyChanged -= OnGroupSummaryItemPropertyChanged;
 	}
 	void OnTotalSummariesCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
 		// The panel needs a layout update only when its visibility may flip: the collection became
@@ -180,9 +180,9 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
 		return result;
 	}
 	internal void UpdateTotalSummaryValues() {
-		foreach(GridColumnSummary column in TotalSummaries) {
-			DataSummary internalSummary = column.GetDataSummary();
-			object value = data.GetTotalSummaryValue(column);
+		foreach(GridColumnSummary summary in TotalSummaries) {
+			DataSummary internalSummary = summary.GetDataSummary();
+			object value = data.GetTotalSummaryValue(summary);
 			internalSummary.SetSummaryValueForce(value);
 		}
 	}
@@ -270,7 +270,7 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
 	IDataGrid.IColumn IDataGrid.GroupColumn { get => GroupColumn; }
 	IEnumerable<IDataGrid.IColumn> IDataGrid.Columns { get => Columns; }
 	bool IDataGrid.HasUserFilter { get => HasUserFilter; }
-	void IDataGrid.CloseEditor(bool x) { CloseEditor(x); }
+	void IDataGrid.CloseEditor(bool applyChanges) { CloseEditor(applyChanges); }
 	void IDataGrid.CloseEditorOnUpdateRows() { CloseEditorOnUpdateRows(); }
 	IDataGrid.IColumn IDataGrid.GetColumnByFieldName(string fieldName) { return Columns[fieldName]; }
 	string IDataGrid.GetDisplayText(object value, int rowHandle, string fieldName) { return GetCellDisplayText(value, rowHandle, fieldName); }
@@ -285,7 +285,7 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
 	bool IDataGrid.RaiseCustomRowFilter(int listSourceRow, bool fit) { return RaiseCustomRowFilter(listSourceRow, GetRowItemBySourceIndex(listSourceRow), fit); }
 	object IDataGrid.RaiseGetCustomUnboundColumnData(string fieldName, int sourceIndex, object value) { return RaiseGetCustomUnboundColumnData(fieldName, sourceIndex, value); }
 	void IDataGrid.RaiseSetCustomUnboundColumnData(string fieldName, int sourceIndex, object value) { RaiseSetCustomUnboundColumnData(fieldName, sourceIndex, value); }
-	void IDataGrid.RaiseValidationError(string ex) { validationErrorLocker.DoIfNotLocked(() => RaiseValidationError(ex)); }
+	void IDataGrid.RaiseValidationError(string errorContent) { validationErrorLocker.DoIfNotLocked(() => RaiseValidationError(errorContent)); }
 	void IDataGrid.OnDataColumnsChanged() { OnDataColumnsChanged(); }
 	void IDataGrid.UpdateHeaders() { UpdateHeaders(); }
 	void IDataGrid.UpdateRow(int controllerRowHandle) { UpdateRow(controllerRowHandle); }

@@ -302,8 +302,7 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
     internal string GetCellDisplayText(object value, int rowHandle, GridColumn column) {
         if(column == null) return string.Empty;
         var displayText = EditorDisplayTextHelper.GetDisplayText(column, value);
-        var displayTextFromEvent = RaiseCustomCellDisplayText(column, rowHandle, value, displayText);
-        return displayTextFromEvent;
+        return RaiseCustomCellDisplayText(column, rowHandle, value, displayText);
     }
 
 
@@ -610,18 +609,18 @@ public partial class DataGridView : View, IDataGrid, IAppearanceOwner, IGridData
         UpdateVisibleColumns();
         data.UpdateUnboundColumns();
     }
-    void OnStartSwipeItemAdding(object sender, SwipeItem x) {
-        x.Parent = this;
-        x.BindingContext = BindingContext;
-        x.Location = SwipeButtonLocation.Start;
+    void OnStartSwipeItemAdding(object sender, SwipeItem swipeItem) {
+        swipeItem.Parent = this;
+        swipeItem.BindingContext = BindingContext;
+        swipeItem.Location = SwipeButtonLocation.Start;
     }
-    void OnEndSwipeItemAdding(object sender, SwipeItem x) {
-        x.Parent = this;
-        x.BindingContext = BindingContext;
-        x.Location = SwipeButtonLocation.End;
+    void OnEndSwipeItemAdding(object sender, SwipeItem swipeItem) {
+        swipeItem.Parent = this;
+        swipeItem.BindingContext = BindingContext;
+        swipeItem.Location = SwipeButtonLocation.End;
     }
-    void OnSwipeItemRemoving(object sender, SwipeItem x) {
-        x.Parent = null;
+    void OnSwipeItemRemoving(object sender, SwipeItem swipeItem) {
+        swipeItem.Parent = null;
     }
     void OnSwipeItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) {
         GridView?.UpdateRowSettings();

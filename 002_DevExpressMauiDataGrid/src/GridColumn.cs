@@ -403,7 +403,7 @@ namespace DevExpress.Maui.DataGrid {
         internal VisualElement CreateEditor(int rowHandle) {
             // The row handle -2147483647 (int.MinValue + 1) marks the auto-filter row. Editors
             // built for it get different setup and subscriptions from ordinary cell editors.
-            bool isAutoRow = rowHandle == -2147483647;
+            bool isAutoRow = rowHandle == DataGridView.AutoFilterRowHandle;
             VisualElement editableView = CreateEditorCore(isAutoRow);
             // A subclass may return null when it has no editor for this kind of row. Setup and
             // subscription are then skipped and the caller receives null.
