@@ -59,8 +59,8 @@ namespace DevExpress.Maui.DataGrid.Internal {
 			try {
 				// Convert.ChangeType throws for values that cannot convert or that overflow
 				// decimal, such as double NaN. The catch then falls back to ToString.
-				decimal doubleValue = (decimal)Convert.ChangeType(value, typeof(decimal));
-				return NumericEditFormatter.GetDisplayText(doubleValue, numberColumn.MaxDecimalDigitCount, numberColumn.DisplayFormat);
+				decimal decimalValue = (decimal)Convert.ChangeType(value, typeof(decimal));
+				return NumericEditFormatter.GetDisplayText(decimalValue, numberColumn.MaxDecimalDigitCount, numberColumn.DisplayFormat);
 			} catch {
 				return value.ToString();
 			}

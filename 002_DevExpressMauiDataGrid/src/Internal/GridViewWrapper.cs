@@ -83,34 +83,34 @@ namespace DevExpress.Maui.DataGrid.Internal {
 
             // Order matters. Rebuild runs first and the settings follow. Scroll and focus run
             // last, so they act on the view after every layout change in this pass.
-            dd(ref rebuild,                             () => view.Rebuild(grid));
-            dd(ref updateShouldRequestCustomCellAppearance, () => view.UpdateShouldRequestCustomCellAppearance(grid.ShouldRaiseCustomCellAppearance));
-            dd(ref updateAppearance,                    () => view.UpdateAppearance(grid));
-            dd(ref updateColumnLayout,                  () => view.UpdateColumnLayout(grid));
-            dd(ref updateGridStyle,                     () => view.UpdateGridStyle(grid));
-            dd(ref updateHeaders,                       () => view.UpdateHeaders(grid));
-            dd(ref updateHeaderSettings,                () => view.UpdateHeaderSettings(grid));
-            dd(ref updateRows,                          () => view.UpdateRows());
-            dd(ref updateRowSettings,                   () => view.UpdateRowSettings(grid));
-            dd(ref updateTotalSummaries,                () => view.UpdateTotalSummaries());
-            dd(ref updateTotalSummaryPanel,             () => view.UpdateTotalSummaryPanel(grid));
-            dd(ref updateShowFilterIcon,                () => view.UpdateShowFilterIcon(grid.ShowFilterIcon));
-            dd(ref updateShowFilterRow,                 () => view.UpdateShowFilterRow(grid.ShowAutoFilterRow));
-            dd(ref updateSwipeItemsAppearance,          () => view.UpdateSwipeItemsAppearance(grid));
-            dd(ref updateReduceHeightToContent,         () => view.SetReduceHeightToContent(grid.ReduceHeightToContent));
-            dd(ref updateAllowCascadeUpdate,            () => view.UpdateAllowCascadeUpdate(grid.AllowCascadeUpdate));
-            dd(ref updateAllowVirtualHorizontalScrolling, () => view.UpdateAllowVirtualHorizontalScrolling(grid.AllowVirtualHorizontalScrolling));
-            dd(ref updateFilterRowHeight,               () => view.UpdateFilterRowHeight(grid.AutoFilterRowHeight));
-            dd(ref updateMaximumHeight,                 () => view.UpdateMaximumHeight(grid.MaximumHeightRequest));
-            dd(ref updateMaximumWidth,                  () => view.UpdateMaximumWidth(grid.MaximumWidthRequest));
-            dd(ref updateLoadMore,                      () => view.UpdateLoadMore(grid.IsLoadMoreEnabled));
-            dd(ref updatePullToRefresh,                 () => view.UpdatePullToRefresh(grid.IsPullToRefreshEnabled));
-            dd(ref updateTemplateColumn,                () => view.UpdateTemplateColumn(grid));
+            RunIfPending(ref rebuild,                             () => view.Rebuild(grid));
+            RunIfPending(ref updateShouldRequestCustomCellAppearance, () => view.UpdateShouldRequestCustomCellAppearance(grid.ShouldRaiseCustomCellAppearance));
+            RunIfPending(ref updateAppearance,                    () => view.UpdateAppearance(grid));
+            RunIfPending(ref updateColumnLayout,                  () => view.UpdateColumnLayout(grid));
+            RunIfPending(ref updateGridStyle,                     () => view.UpdateGridStyle(grid));
+            RunIfPending(ref updateHeaders,                       () => view.UpdateHeaders(grid));
+            RunIfPending(ref updateHeaderSettings,                () => view.UpdateHeaderSettings(grid));
+            RunIfPending(ref updateRows,                          () => view.UpdateRows());
+            RunIfPending(ref updateRowSettings,                   () => view.UpdateRowSettings(grid));
+            RunIfPending(ref updateTotalSummaries,                () => view.UpdateTotalSummaries());
+            RunIfPending(ref updateTotalSummaryPanel,             () => view.UpdateTotalSummaryPanel(grid));
+            RunIfPending(ref updateShowFilterIcon,                () => view.UpdateShowFilterIcon(grid.ShowFilterIcon));
+            RunIfPending(ref updateShowFilterRow,                 () => view.UpdateShowFilterRow(grid.ShowAutoFilterRow));
+            RunIfPending(ref updateSwipeItemsAppearance,          () => view.UpdateSwipeItemsAppearance(grid));
+            RunIfPending(ref updateReduceHeightToContent,         () => view.SetReduceHeightToContent(grid.ReduceHeightToContent));
+            RunIfPending(ref updateAllowCascadeUpdate,            () => view.UpdateAllowCascadeUpdate(grid.AllowCascadeUpdate));
+            RunIfPending(ref updateAllowVirtualHorizontalScrolling, () => view.UpdateAllowVirtualHorizontalScrolling(grid.AllowVirtualHorizontalScrolling));
+            RunIfPending(ref updateFilterRowHeight,               () => view.UpdateFilterRowHeight(grid.AutoFilterRowHeight));
+            RunIfPending(ref updateMaximumHeight,                 () => view.UpdateMaximumHeight(grid.MaximumHeightRequest));
+            RunIfPending(ref updateMaximumWidth,                  () => view.UpdateMaximumWidth(grid.MaximumWidthRequest));
+            RunIfPending(ref updateLoadMore,                      () => view.UpdateLoadMore(grid.IsLoadMoreEnabled));
+            RunIfPending(ref updatePullToRefresh,                 () => view.UpdatePullToRefresh(grid.IsPullToRefreshEnabled));
+            RunIfPending(ref updateTemplateColumn,                () => view.UpdateTemplateColumn(grid));
             // Only the most recent index is kept. Two ScrollToColumn calls before the pass scroll
             // once, to the second index.
-            dd(ref scrollToColumn,                      () => view.ScrollToColumn(scrollToColumnValue));
-            dd(ref scrollToRow,                         () => view.ScrollToRow(scrollToRowValue));
-            dd(ref focusedRowIndex,                     () => view.SetFocusedRowIndex(focusedRowIndexValue));
+            RunIfPending(ref scrollToColumn,                      () => view.ScrollToColumn(scrollToColumnValue));
+            RunIfPending(ref scrollToRow,                         () => view.ScrollToRow(scrollToRowValue));
+            RunIfPending(ref focusedRowIndex,                     () => view.SetFocusedRowIndex(focusedRowIndexValue));
         }
         void Invalidate(ref bool flag) {
             flag = true;
@@ -123,13 +123,13 @@ namespace DevExpress.Maui.DataGrid.Internal {
         void InvalidateCore() {
             if(invalidate || invalidateLocker) return;
             invalidate = true;
-            bool res = grid.Dispatcher.Dispatch(() => {
+            bool dispatched = grid.Dispatcher.Dispatch(() => {
                 invalidate = false;
                 DoInvalidate();
             });
             // Dispatch returned false, so nothing was queued. Clearing the mark lets the next
             // request try again, and the raised flags stay set until then.
-            if(!res)
+            if(!dispatched)
                 invalidate = false;
         }
         public void BeginUpdate() {
@@ -211,7 +211,7 @@ namespace DevExpress.Maui.DataGrid.Internal {
         /// The flag is cleared only after the action returns. If the action throws, the flag stays
         /// set and is retried on the next pass.
         /// </summary>
-        static internal void dd(ref bool flag, Action action) {
+        static internal void RunIfPending(ref bool flag, Action action) {
             if(flag)
                 action();
             flag = false;
