@@ -92,8 +92,8 @@ namespace DevExpress.Maui.DataGrid {
             if(obj == null) return false;
             // Only a boxed CellIndex can be equal. Any other type gives false.
             if(obj.GetType() != GetType()) return false;
-            CellIndex a = (CellIndex)obj;
-            return a.rowHandle == rowHandle && a.fieldName == fieldName;
+            CellIndex other = (CellIndex)obj;
+            return other.rowHandle == rowHandle && other.fieldName == fieldName;
         }
         public override int GetHashCode() {
             return rowHandle ^ (fieldName == null ? 0 : fieldName.GetHashCode());

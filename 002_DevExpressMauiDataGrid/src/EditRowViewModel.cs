@@ -28,10 +28,10 @@ namespace DevExpress.Maui.DataGrid {
         public ObservableDictionary<string, bool> ColumnReadOnly { get; } = new ObservableDictionary<string, bool>();
         internal ObservableDictionary<string, object> InternalValues { get; } = new ObservableDictionary<string, object>();
 
-        public EditRowViewModel(DataGridView DataGridView) {
+        public EditRowViewModel(DataGridView dataGridView) {
             CellErrors = new Dictionary<string, string>();
             InternalValues.ValueChanged += OnValueChanged;
-            this.DataGridView = DataGridView;
+            this.DataGridView = dataGridView;
             ChangedValues = new List<string>();
         }
 

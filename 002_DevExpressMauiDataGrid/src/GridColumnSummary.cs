@@ -24,8 +24,8 @@ namespace DevExpress.Maui.DataGrid {
         /// stays consistent after any single change.
         /// </summary>
         static void OnPropertyChanged(BindableObject obj, object oldValue, object newValue) {
-            GridColumnSummary di = (GridColumnSummary)obj;
-            di.ApplyToDataSummary();
+            GridColumnSummary summary = (GridColumnSummary)obj;
+            summary.ApplyToDataSummary();
         }
 
         public string FieldName {
@@ -47,14 +47,14 @@ namespace DevExpress.Maui.DataGrid {
         public object SummaryValue { get => dataSummary.SummaryValue; }
         internal DataGridView Parent { get; set; }
 
-        public GridColumnSummary(string column) {
+        public GridColumnSummary(string fieldName) {
             this.dataSummary = new DataSummary();
             // Summary changes are forwarded under the same property name, so bindings to
             // SummaryValue update.
             this.dataSummary.PropertyChanged += DataSummaryPropertyChanged;
             // Setting FieldName already applies through the callback, but the other properties
             // keep their defaults without raising it, so they are applied explicitly here.
-            this.FieldName = column;
+            this.FieldName = fieldName;
             ApplyToDataSummary();
         }
         public GridColumnSummary() : this(string.Empty) { }
