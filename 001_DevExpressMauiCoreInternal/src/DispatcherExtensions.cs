@@ -7,7 +7,7 @@ namespace DevExpress.Maui.Core.Internal {
         /// Runs inline when no dispatch is needed. The action may therefore finish before this
         /// returns, or run later.
         /// </summary>
-        public static void DispatchIfRequered(this IDispatcher dispatcher, Action action) {
+        public static void DispatchIfRequired(this IDispatcher dispatcher, Action action) {
             if(dispatcher.IsDispatchRequired)
                 dispatcher.Dispatch(action);
             else

@@ -104,7 +104,7 @@ namespace DevExpress.Maui.Core.Internal {
                 var bindableObject = (BindableObject)target;
                 // The value is set on the target's dispatcher, because display events may arrive
                 // on another thread.
-                bindableObject.Dispatcher.DispatchIfRequered(() =>
+                bindableObject.Dispatcher.DispatchIfRequired(() =>
                     bindableObject.SetValue(prop, value)
                 );
             }

@@ -26,7 +26,7 @@ namespace DevExpress.Maui.Core.Internal
                 return true;
             return false;
         }
-        #region List related helpres
+        #region List related helpers
         /// <summary>
         /// IList&lt;T&gt; is preferred. IEnumerable&lt;T&gt; is the fallback, so a lazy sequence
         /// still yields its element type.

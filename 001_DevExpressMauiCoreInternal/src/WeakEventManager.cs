@@ -8,12 +8,12 @@ namespace DevExpress.Maui.Core.Internal {
         /// Compares by target, so a fresh key for the same object finds an existing dictionary
         /// entry.
         /// </summary>
-        internal class WeakRefrenceKey {
+        internal class WeakReferenceKey {
             private int? hashCode;
             private WeakReference reference;
             public object Value { get { return reference.Target; } }
             public bool IsAlive { get { return Value != null; } }
-            public WeakRefrenceKey(object obj) {
+            public WeakReferenceKey(object obj) {
                 reference = new WeakReference(obj);
             }
             /// <summary>
@@ -26,7 +26,7 @@ namespace DevExpress.Maui.Core.Internal {
                 return hashCode.Value;
             }
             public override bool Equals(object obj) {
-                WeakRefrenceKey key = obj as WeakRefrenceKey;
+                WeakReferenceKey key = obj as WeakReferenceKey;
                 // Two keys whose targets are both collected compare equal, since both targets are
                 // null.
                 return key != null ? object.Equals(reference.Target, key.reference.Target) : false;
@@ -69,7 +69,7 @@ namespace DevExpress.Maui.Core.Internal {
         /// Maps each source to its listeners. Both are held weakly, so neither is kept alive by
         /// registration.
         /// </summary>
-        readonly Dictionary<WeakRefrenceKey, List<WeakRefrenceKey>> handlers = new Dictionary<WeakRefrenceKey, List<WeakRefrenceKey>>();
+        readonly Dictionary<WeakReferenceKey, List<WeakReferenceKey>> handlers = new Dictionary<WeakReferenceKey, List<WeakReferenceKey>>();
 
         int operationsSinceLastCleanUpCount;
 
@@ -84,7 +84,7 @@ namespace DevExpress.Maui.Core.Internal {
         /// </summary>
         protected void DeliverEvent(object sender, EventArgs args) {
             addRemoveListenerLocker.DoLockedAction(() => {
-                foreach(var handler in handlers[new WeakRefrenceKey(sender)]){
+                foreach(var handler in handlers[new WeakReferenceKey(sender)]){
                     // Listeners already collected give null here and are skipped.
                     IWeakEventListener targetListener = handler.Value as IWeakEventListener;
                     if(targetListener != null)
@@ -97,25 +97,25 @@ namespace DevExpress.Maui.Core.Internal {
         protected void ProtectedAddListener(object source, IWeakEventListener listener) {
             // The fallback lambda queues the same call, to be retried after the current delivery.
             addRemoveListenerLocker.DoIfNotLocked(() => {
-                List<WeakEventManager.WeakRefrenceKey> list;
-                WeakEventManager.WeakRefrenceKey key = new WeakEventManager.WeakRefrenceKey(source);
+                List<WeakEventManager.WeakReferenceKey> list;
+                WeakEventManager.WeakReferenceKey key = new WeakEventManager.WeakReferenceKey(source);
                 // The manager subscribes to a source only on its first listener.
                 if(!handlers.TryGetValue(key, out list)) {
-                    list = new List<WeakEventManager.WeakRefrenceKey>();
+                    list = new List<WeakEventManager.WeakReferenceKey>();
                     handlers.Add(key, list);
                     StartListening(source);
                 }
-                list.Add(new WeakEventManager.WeakRefrenceKey(listener));
+                list.Add(new WeakEventManager.WeakReferenceKey(listener));
                 CleanUpIfNeeded();
             } ,() => { actionsManager.EnqueueAction(() => ProtectedAddListener(source, listener)); } );
         }
         protected void ProtectedRemoveListener(object source, IWeakEventListener listener) {
             addRemoveListenerLocker.DoIfNotLocked(() => {
-                List<WeakEventManager.WeakRefrenceKey> list;
-                WeakEventManager.WeakRefrenceKey key = new WeakEventManager.WeakRefrenceKey(source);
+                List<WeakEventManager.WeakReferenceKey> list;
+                WeakEventManager.WeakReferenceKey key = new WeakEventManager.WeakReferenceKey(source);
                 if(handlers.TryGetValue(key, out list)) {
                     // Removes one matching registration. Listener equality is by target.
-                    list.Remove(new WeakEventManager.WeakRefrenceKey(listener));
+                    list.Remove(new WeakEventManager.WeakReferenceKey(listener));
                     // The last listener going away unsubscribes from the source.
                     if(list.Count == 0) {
                         StopListening(source);
@@ -140,10 +140,10 @@ namespace DevExpress.Maui.Core.Internal {
         }
 
         void CleanUp() {
-            List<WeakEventManager.WeakRefrenceKey> emptyRefrences = new List<WeakRefrenceKey>();
+            List<WeakEventManager.WeakReferenceKey> emptyReferences = new List<WeakReferenceKey>();
             // Sources still alive only lose their dead listeners, and stay registered even if the
             // list ends up empty.
-            foreach(KeyValuePair<WeakRefrenceKey, List<WeakRefrenceKey>> current in handlers) {
+            foreach(KeyValuePair<WeakReferenceKey, List<WeakReferenceKey>> current in handlers) {
                 if(current.Key.IsAlive) {
                     int count = current.Value.Count;
                     // Walking backwards keeps RemoveAt from shifting entries not yet visited.
@@ -154,16 +154,16 @@ namespace DevExpress.Maui.Core.Internal {
                     }
                     continue;
                 }
-                emptyRefrences.Add(current.Key);
+                emptyReferences.Add(current.Key);
             }
             // Dead sources are removed after the loop, because the dictionary cannot change while
             // it is enumerated. No StopListening is called for them.
-            foreach(WeakEventManager.WeakRefrenceKey wr in emptyRefrences) {
+            foreach(WeakEventManager.WeakReferenceKey wr in emptyReferences) {
                 handlers.Remove(wr);
             }
         }
 
-        internal Dictionary<WeakRefrenceKey, List<WeakRefrenceKey>> TestHandlers { get { return handlers; } }
+        internal Dictionary<WeakReferenceKey, List<WeakReferenceKey>> TestHandlers { get { return handlers; } }
         internal int TestOperationsSinceLastCleanUpCount { get { return operationsSinceLastCleanUpCount; } set { operationsSinceLastCleanUpCount = value; } }
 
         protected static WeakEventManager GetCurrentManager(Type managerType)

@@ -7,22 +7,22 @@ namespace DevExpress.Maui.Core.Internal {
         /// Builds a subscriber that keeps its owner only through a weak reference, so a live event
         /// source does not keep the owner from being collected. The owner must not be null.
         /// </summary>
-        public static ISubsriber<THandler> Create<TOwner, TEventArgs, THandler>(TOwner eventHandlerOwner, Action<TOwner, object, TEventArgs> eventHandler, Action<ISubsriber<THandler>, object> unsubsribe, Func<IHandler<TEventArgs>, THandler> createHandler) where TOwner : class {
+        public static ISubscriber<THandler> Create<TOwner, TEventArgs, THandler>(TOwner eventHandlerOwner, Action<TOwner, object, TEventArgs> eventHandler, Action<ISubscriber<THandler>, object> unsubscribe, Func<IHandler<TEventArgs>, THandler> createHandler) where TOwner : class {
             Guard.ArgumentNotNull(eventHandlerOwner, "eventHandlerOwner");
-            return new Subsriber<TOwner, TEventArgs, THandler>(eventHandlerOwner, eventHandler, unsubsribe, createHandler);
+            return new Subscriber<TOwner, TEventArgs, THandler>(eventHandlerOwner, eventHandler, unsubscribe, createHandler);
         }
-        class Subsriber<TOwner, TEventArgs, THandler> : ISubsriber<THandler>, IHandler<TEventArgs> where TOwner : class {
+        class Subscriber<TOwner, TEventArgs, THandler> : ISubscriber<THandler>, IHandler<TEventArgs> where TOwner : class {
           
-            readonly Action<ISubsriber<THandler>, object> unsubsribe;
+            readonly Action<ISubscriber<THandler>, object> unsubscribe;
             readonly Action<TOwner, object, TEventArgs> eventHandler;
             WeakReference eventHandlerOwner;
        
             public THandler Handler { get; private set; }
 
-            public Subsriber(TOwner eventHandlerOwner, Action<TOwner, object, TEventArgs> eventHandler,  Action<ISubsriber<THandler>, object> unsubsribe, Func<IHandler<TEventArgs>, THandler> createHandlerFunction) {
+            public Subscriber(TOwner eventHandlerOwner, Action<TOwner, object, TEventArgs> eventHandler,  Action<ISubscriber<THandler>, object> unsubscribe, Func<IHandler<TEventArgs>, THandler> createHandlerFunction) {
                 this.eventHandlerOwner = new WeakReference(eventHandlerOwner);
                 this.eventHandler = eventHandler;
-                this.unsubsribe = unsubsribe;
+                this.unsubscribe = unsubscribe;
                 // The handler is created last, after all fields are set, because the factory
                 // receives this instance and may use it straight away.
                 Handler = createHandlerFunction(this);
@@ -41,13 +41,13 @@ namespace DevExpress.Maui.Core.Internal {
                 if(owner != null)
                     eventHandler(owner, source, eventArgs);
                 else
-                    unsubsribe(this, source);
+                    unsubscribe(this, source);
             }
         }
         public interface IHandler<TEventArgs> {
             void OnEvent(object source, TEventArgs eventArgs);
         }
-        public interface ISubsriber<THandler> : IDisposable {
+        public interface ISubscriber<THandler> : IDisposable {
             THandler Handler { get; }
         }
     }
