@@ -46,10 +46,10 @@ namespace DevExpress.Maui.Core.Internal {
             return new GridDataColumnInfo(this, column, GridView);
         }
         public override int GetSortIndex(object column) {
-            // Assumes the argument is a grid column; any other object leaves beColumn null and the
+            // Assumes the argument is a grid column; any other object leaves gridColumn null and the
             // next line throws.
-            IDataGrid.IColumn beColumn = column as IDataGrid.IColumn;
-            return beColumn.SortIndex;
+            IDataGrid.IColumn gridColumn = column as IDataGrid.IColumn;
+            return gridColumn.SortIndex;
         }
         /// <summary>
         /// The grid supports at most one group column, so the group count is always 0 or 1.
@@ -73,8 +73,8 @@ namespace DevExpress.Maui.Core.Internal {
         /// converted first.
         /// </summary>
         protected internal string GetColumnDisplayText(int sourceIndex, IDataGrid.IColumn column, object value) {
-            int controllerValue = dataController.GetControllerRow(sourceIndex);
-            return GridView.GetDisplayText(value, controllerValue, column.FieldName);
+            int controllerRow = dataController.GetControllerRow(sourceIndex);
+            return GridView.GetDisplayText(value, controllerRow, column.FieldName);
         }
         #endregion
     }

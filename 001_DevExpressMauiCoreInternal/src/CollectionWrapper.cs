@@ -128,9 +128,9 @@ namespace DevExpress.Maui.Core.Internal {
         ICollectionWrapperStrategy CreateStrategy(IEnumerable enumerable) {
             // IBindingList is checked first, so a source implementing both interfaces reports only
             // through ListChanged.
-            var IBindingList = enumerable as System.ComponentModel.IBindingList;
-            if(IBindingList != null) {
-                return new BindingListWrapperStrategy(IBindingList);
+            var bindingList = enumerable as System.ComponentModel.IBindingList;
+            if(bindingList != null) {
+                return new BindingListWrapperStrategy(bindingList);
             } else {
                 var notifyCollectionChanged = enumerable as INotifyCollectionChanged;
                 if(notifyCollectionChanged != null) {

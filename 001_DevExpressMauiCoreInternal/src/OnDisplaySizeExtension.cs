@@ -31,15 +31,14 @@ namespace DevExpress.Maui.Core.Internal {
             // A value target is required to learn the property type.
             if (target == null) { throw new ArgumentException(); }
 
-            var provideValueTarget = target;
             BindableProperty prop = null;
             System.Reflection.PropertyInfo propInfo = null;
             // A style setter supplies its property directly; otherwise the target property is
             // either a bindable property or a plain CLR property.
-            if (provideValueTarget.TargetObject is Setter setter) prop = setter.Property;
+            if (target.TargetObject is Setter setter) prop = setter.Property;
             else { 
-                prop = provideValueTarget.TargetProperty as BindableProperty;
-                propInfo = provideValueTarget.TargetProperty as System.Reflection.PropertyInfo;
+                prop = target.TargetProperty as BindableProperty;
+                propInfo = target.TargetProperty as System.Reflection.PropertyInfo;
             }
             Type targetType = prop?.ReturnType ?? propInfo?.PropertyType ?? throw new InvalidOperationException("Cannot determine property type.");
 

@@ -23,7 +23,7 @@ namespace DevExpress.Maui.Core.Internal {
         /// Converted values for each size, computed once when the value is provided and reused on
         /// every display change.
         /// </summary>
-        object el, l, m, s, es;
+        object extraLargeValue, largeValue, mediumValue, smallValue, extraSmallValue;
 
         BindableProperty prop = null;
         PropertyInfo propInfo = null;
@@ -42,24 +42,23 @@ namespace DevExpress.Maui.Core.Internal {
             var target = serviceProvider?.GetService<IProvideValueTarget>();
             if(target == null) { throw new ArgumentException(); }
 
-            var provideValueTarget = target;
-            object targetObject = provideValueTarget.TargetObject;
+            object targetObject = target.TargetObject;
             if(targetObject is Setter setter) prop = setter.Property;
             else {
                 // Weak, so a subscription on the display does not keep the target object alive.
                 targetRef = new WeakReference(targetObject);
-                prop = provideValueTarget.TargetProperty as BindableProperty;
-                propInfo = provideValueTarget.TargetProperty as PropertyInfo;
+                prop = target.TargetProperty as BindableProperty;
+                propInfo = target.TargetProperty as PropertyInfo;
             }
 
             Type targetType = prop?.ReturnType ?? propInfo?.PropertyType 
                 ?? throw new InvalidOperationException("Cannot determine property type.");
 
-            el = OnDisplaySizeExtension.Convert(ExtraLarge, targetType, Converter, ConverterParameter);
-            l = OnDisplaySizeExtension.Convert(Large, targetType, Converter, ConverterParameter);
-            m = OnDisplaySizeExtension.Convert(Medium, targetType, Converter, ConverterParameter);
-            s = OnDisplaySizeExtension.Convert(Small, targetType, Converter, ConverterParameter);
-            es = OnDisplaySizeExtension.Convert(ExtraSmall, targetType, Converter, ConverterParameter);
+            extraLargeValue = OnDisplaySizeExtension.Convert(ExtraLarge, targetType, Converter, ConverterParameter);
+            largeValue = OnDisplaySizeExtension.Convert(Large, targetType, Converter, ConverterParameter);
+            mediumValue = OnDisplaySizeExtension.Convert(Medium, targetType, Converter, ConverterParameter);
+            smallValue = OnDisplaySizeExtension.Convert(Small, targetType, Converter, ConverterParameter);
+            extraSmallValue = OnDisplaySizeExtension.Convert(ExtraSmall, targetType, Converter, ConverterParameter);
 
             // This handler is removed only when a display change finds both weak targets
             // collected.
@@ -117,7 +116,7 @@ namespace DevExpress.Maui.Core.Internal {
             // The current size is compared with the four thresholds to choose one of the five
             // values; Unset is the fallback.
             return ON.ScreenSizeCore(GetCurrentScreenSize(), Unset,
-                es, s, m, l, el,
+                extraSmallValue, smallValue, mediumValue, largeValue, extraLargeValue,
                 SmallThreshold, MediumThreshold, LargeThreshold, ExtraLargeThreshold);
         }
         class BindingSource : INotifyPropertyChanged

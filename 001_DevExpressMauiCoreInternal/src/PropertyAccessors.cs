@@ -198,24 +198,24 @@ namespace DevExpress.Maui.Core.Internal {
 		}
     }
     public class FieldPropertyAccessor : PropertyAccessor {
-        readonly FieldInfo property;
-        public FieldPropertyAccessor(Type objectType, string propertyName, FieldInfo property)
-            : base(objectType, property.Name) {
-            this.property = property;
+        readonly FieldInfo fieldInfo;
+        public FieldPropertyAccessor(Type objectType, string propertyName, FieldInfo fieldInfo)
+            : base(objectType, fieldInfo.Name) {
+            this.fieldInfo = fieldInfo;
         }
         public override Type PropertyType {
             get {
-                return property.FieldType;
+                return fieldInfo.FieldType;
             }
         }
         public override object GetValue(object obj) {
-            return property.GetValue(obj);
+            return fieldInfo.GetValue(obj);
         }
         public override T GetValueGeneric<T>(object obj) {
             return (T)GetValue(obj);
         }
         public override void SetValue(object obj, object value) {
-            SetFieldValue(obj, value, property);
+            SetFieldValue(obj, value, fieldInfo);
         }
         internal static void SetFieldValue(object obj, object value, FieldInfo field) {
             if(value == null || field.FieldType.GetTypeInfo().IsAssignableFrom(value.GetType().GetTypeInfo())) {
@@ -308,9 +308,9 @@ namespace DevExpress.Maui.Core.Internal {
             propertyType = typeof(string);
             if (typeProvider != null)
             {
-                Type c = typeProvider.GetPropertyType(propertyName);
-                if (c != null)
-                    propertyType = c;
+                Type type = typeProvider.GetPropertyType(propertyName);
+                if (type != null)
+                    propertyType = type;
             }
             foreach (PropertyInfo property in objectType.GetRuntimeProperties()) {
                 // Only a one-parameter string indexer named Item is used. If none exists, reads

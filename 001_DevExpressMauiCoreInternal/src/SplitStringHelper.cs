@@ -8,17 +8,17 @@ namespace DevExpress.Maui.Core.Internal
         /// <summary>
         /// "FirstName" becomes "First Name".
         /// </summary>
-        static Regex reg1 = new Regex(@"(\p{Ll})(\p{Lu})");
+        static Regex lowerUpperBoundary = new Regex(@"(\p{Ll})(\p{Lu})");
         /// <summary>
-        /// Runs after reg1 and splits a capital run from the next word, so "XMLFile" becomes "XML
+        /// Runs after lowerUpperBoundary and splits a capital run from the next word, so "XMLFile" becomes "XML
         /// File". The next word needs at least two lowercase letters.
         /// </summary>
-        static Regex reg2 = new Regex(@"(\p{Lu}{2})(\p{Lu}\p{Ll}{2})");
+        static Regex capitalRunBoundary = new Regex(@"(\p{Lu}{2})(\p{Lu}\p{Ll}{2})");
         public static string SplitPascalCaseString(string value) {
             if(value == null)
                 return string.Empty;
-            value = reg1.Replace(value, "$1 $2");
-            value = reg2.Replace(value, "$1 $2");
+            value = lowerUpperBoundary.Replace(value, "$1 $2");
+            value = capitalRunBoundary.Replace(value, "$1 $2");
             return value;
         }
     }
