@@ -44,7 +44,7 @@ namespace DevExpress.Maui.Core.Internal {
         IColumn GroupColumn { get; }
         IEnumerable<IColumn> Columns { get; }
         bool HasUserFilter { get; }
-        void CloseEditor(bool x);
+        void CloseEditor(bool applyChanges);
         void CloseEditorOnUpdateRows();
         string GetDisplayText(object value, int rowHandle, string fieldName);
         IColumn GetColumnByFieldName(string fieldName);
@@ -57,7 +57,7 @@ namespace DevExpress.Maui.Core.Internal {
         bool RaiseCustomRowFilter(int listSourceRow, bool fit);
         object RaiseGetCustomUnboundColumnData(string fieldName, int sourceIndex, object value);
         void RaiseSetCustomUnboundColumnData(string fieldName, int sourceIndex, object value);
-        void RaiseValidationError(string ex);
+        void RaiseValidationError(string errorContent);
         void OnDataColumnsChanged();
         void UpdateHeaders();
         void UpdateRow(int controllerRowHandle);

@@ -188,8 +188,7 @@ namespace DevExpress.Maui.Core.Internal {
         DataColumnSortInfo GetSortInfo(IDataGrid.IColumn column) {
             DataColumnInfo columnInfo = data.Columns[column.FieldName];
             if (columnInfo == null) return null;
-            DataColumnSortInfo si = new DataColumnSortInfo(columnInfo, GetColumnSortOrder(column.SortOrder), column.GroupInterval);
-            return si;
+            return new DataColumnSortInfo(columnInfo, GetColumnSortOrder(column.SortOrder), column.GroupInterval);
         }
         ColumnSortOrder GetColumnSortOrder(ColumnSortOrder sortOrder) {
             return sortOrder == ColumnSortOrder.Descending ? ColumnSortOrder.Descending : ColumnSortOrder.Ascending;

@@ -13,8 +13,7 @@ namespace DevExpress.Maui.Core.Internal {
         public static string GetDisplayFormat(string displayFormat) {
             if(string.IsNullOrEmpty(displayFormat))
                 return string.Empty;
-            string format = displayFormat;
-            return format.Contains("{") ? format : string.Format("{{0:{0}}}", format);
+            return displayFormat.Contains("{") ? displayFormat : string.Format("{{0:{0}}}", displayFormat);
 
         }
         public static object GetFormattedValue(string formatString, object value, CultureInfo culture) {

@@ -187,34 +187,24 @@ namespace DevExpress.Maui.Core.Internal {
         /// a larger one, because the larger checks run first.
         /// </summary>
         static T ScreenSizeCore<T>(double currentScreenSize, T? extraSmall, T? small, T? medium, T? large, T? extraLarge, double smallThreshold, double mediumThreshold, double largeThreshold, double extraLargeThreshold) where T : struct {
-            var screenSize = currentScreenSize;
-            var extraLargeThresholdValue = extraLargeThreshold;
-            var largeThresholdValue = largeThreshold;
-            var mediumThresholdValue = mediumThreshold;
-            var smallThresholdValue = smallThreshold;
-            if(screenSize >= extraLargeThresholdValue)
+            if(currentScreenSize >= extraLargeThreshold)
                 return extraLarge ?? large ?? medium ?? small ?? extraSmall ?? default;
-            if(screenSize >= largeThresholdValue)
+            if(currentScreenSize >= largeThreshold)
                 return large ?? medium ?? small ?? extraSmall ?? extraLarge ?? default;
-            if(screenSize >= mediumThresholdValue)
+            if(currentScreenSize >= mediumThreshold)
                 return medium ?? small ?? extraSmall ?? large ?? extraLarge ?? default;
-            if(screenSize >= smallThresholdValue)
+            if(currentScreenSize >= smallThreshold)
                 return small ?? extraSmall ?? medium ?? large ?? extraLarge ?? default;
             return extraSmall ?? small ?? medium ?? large ?? extraLarge ?? default;
         }
         internal static T ScreenSizeCore<T>(double currentScreenSize, object unsetValue, T extraSmall, T small, T medium, T large, T extraLarge, double smallThreshold, double mediumThreshold, double largeThreshold, double extraLargeThreshold) where T : class {
-            var screenSize = currentScreenSize;
-            var extraLargeThresholdValue = extraLargeThreshold;
-            var largeThresholdValue = largeThreshold;
-            var mediumThresholdValue = mediumThreshold;
-            var smallThresholdValue = smallThreshold;
-            if(screenSize >= extraLargeThresholdValue)
+            if(currentScreenSize >= extraLargeThreshold)
                 return GetFirstNotNull(unsetValue, extraLarge, large, medium, small, extraSmall);
-            if(screenSize >= largeThresholdValue)
+            if(currentScreenSize >= largeThreshold)
                 return GetFirstNotNull(unsetValue, large, medium, small, extraSmall, extraLarge);
-            if(screenSize >= mediumThresholdValue)
+            if(currentScreenSize >= mediumThreshold)
                 return GetFirstNotNull(unsetValue, medium, small, extraSmall, large, extraLarge);
-            if(screenSize >= smallThresholdValue)
+            if(currentScreenSize >= smallThreshold)
                 return GetFirstNotNull(unsetValue, small, extraSmall, medium, large, extraLarge);
             return GetFirstNotNull(unsetValue, extraSmall, small, medium, large, extraLarge);
         }

@@ -107,17 +107,14 @@ namespace DevExpress.Maui.Core.Internal {
             Expression callGetProperty = GetPropertyOrFieldExpression(castInstance, propertyName);
             // Value-type results are boxed here.
             UnaryExpression castResult = Expression.Convert(callGetProperty, typeof(object));
-            var expr = Expression.Assign(result, castResult);
-            return expr;
+            return Expression.Assign(result, castResult);
         }
         Expression GenerateGetPropertyExpressionGeneric<T>(ParameterExpression result, Expression instance, string propertyName) {
             UnaryExpression castInstance = Expression.Convert(instance, ObjectType);
             Expression callGetProperty = GetPropertyOrFieldExpression(castInstance, propertyName);
             // No conversion is applied. T must be the member type or, for reference types, a base
             // of it; otherwise building the expression throws ArgumentException.
-            Expression castResult = callGetProperty;
-            var expr = Expression.Assign(result, castResult);
-            return expr;
+            return Expression.Assign(result, callGetProperty);
         }
 
         Expression GetPropertyOrFieldExpression(Expression expression, string name)

@@ -379,8 +379,7 @@ namespace DevExpress.Maui.Core.Internal {
             return info.GetDefaultValue();
         }
         static TypeInfoItem GetTypeInfo(Type type) {
-            var result = TypeCache.GetOrAdd(type, () => new TypeInfoItem(type));
-            return result;
+            return TypeCache.GetOrAdd(type, () => new TypeInfoItem(type));
         }
     }
 }
